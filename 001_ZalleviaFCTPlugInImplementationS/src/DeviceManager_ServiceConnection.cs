@@ -1,0 +1,6 @@
+namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
+{
+    public class DeviceManager_ServiceConnection
+    {
+    }
+}
