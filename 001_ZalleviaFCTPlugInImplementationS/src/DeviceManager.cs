@@ -278,7 +278,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 					iDev = DeviceFromIndex(iDevice);
 					if (iDev != null)
 					{
-						if (iDev.RecordMode != eDevice_RecordMode.NoRecording) bAnyRecordMode = true;
+						if (iDev.RecordMode != eDevice_RecordMode.Inactive) bAnyRecordMode = true;
 						if (iDev.RecordStatus == eDevice_RecordStatus.RecordReady) bAnyRecordReady=true;
 					}
 				}
@@ -683,7 +683,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				{	
 					if (oDevice.DeviceOnline) bAllDevicesOffline = false;
 
-					if (oDevice.RecordMode != eDevice_RecordMode.NoRecording)
+					if (oDevice.RecordMode != eDevice_RecordMode.Inactive)
 					{
 						bAnyDeviceInRecordingMode = true;
 						if (oDevice.RecordMode == eDevice_RecordMode.LiveRecord)

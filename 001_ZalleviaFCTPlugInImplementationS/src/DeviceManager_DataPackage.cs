@@ -252,7 +252,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 							if( uiDataLen < Int32.MaxValue)
 								m_baData = oBinaryReader.ReadBytes( (int)uiDataLen-4 );
 							else
-								throw new Interfaces.DeviceCommunicationException( null, "Fehler in bSetData_FromResponse, Paketgröße überschritten", null );
+								throw new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DeviceCommunicationException( null, "Fehler in bSetData_FromResponse, Paketgröße überschritten", null );
 						}
 
 						oBinaryReader.Close();
@@ -330,7 +330,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			} 
 			catch ( Exception e)
 			{
-				throw new Interfaces.DeviceCommunicationException( null, "bSendPackageAsync konnte nicht übertragen", e );
+				throw new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DeviceCommunicationException( null, "bSendPackageAsync konnte nicht übertragen", e );
 			}
 			
 			return true;
@@ -388,8 +388,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
 				try
 				{
-					if (m_oSendPackageAsync_Ready_Sender is Interfaces.IDevice_Communicator)
-						((Interfaces.IDevice_Communicator)m_oSendPackageAsync_Ready_Sender).EndSendDataAsync();
+					if (m_oSendPackageAsync_Ready_Sender is Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.IDevice_Communicator)
+						((Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.IDevice_Communicator)m_oSendPackageAsync_Ready_Sender).EndSendDataAsync();
 				}
 				catch
 				{}
@@ -409,7 +409,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 			    // This runs on the worker thread, so the caller of SendPackageAsync_Ready_Raise
 			    // never sees it.
-			    throw new Interfaces.DeviceCommunicationException( null, "Fehler in SendPackageAsync_Ready_Raise", ex );
+			    throw new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DeviceCommunicationException( null, "Fehler in SendPackageAsync_Ready_Raise", ex );
 			}
 		}
 
@@ -468,7 +468,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			}
 			catch ( Exception ex)
 			{
-				throw new Interfaces.DeviceCommunicationException( null, "bRequestPackageAsync konnte nicht übertragen", ex );
+				throw new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DeviceCommunicationException( null, "bRequestPackageAsync konnte nicht übertragen", ex );
 			}
 			
 			return true;
@@ -522,12 +522,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				// ignored, then raise on this thread.
 				SetData_FromResponse(m_oRequestPackageAsync_Ready_EventArgs.ReceivedData);
 
-				if( m_oRequestPackageAsync_Ready_Sender is Interfaces.IDevice_Communicator )
+				if( m_oRequestPackageAsync_Ready_Sender is Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.IDevice_Communicator )
 				{
 					try
 					{
-						if( m_oRequestPackageAsync_Ready_Sender is Interfaces.IDevice_Communicator )
-							((Interfaces.IDevice_Communicator)m_oRequestPackageAsync_Ready_Sender).EndRequestDataAsync();
+						if( m_oRequestPackageAsync_Ready_Sender is Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.IDevice_Communicator )
+							((Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.IDevice_Communicator)m_oRequestPackageAsync_Ready_Sender).EndRequestDataAsync();
 					}
 					catch 
 					{}
@@ -545,7 +545,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			}
 			catch ( Exception ex)
 			{
-				throw new Interfaces.DeviceCommunicationException( null, "Fehler in RequestPackageAsync_Ready_Raise", ex );
+				throw new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DeviceCommunicationException( null, "Fehler in RequestPackageAsync_Ready_Raise", ex );
 			}
 		}
 

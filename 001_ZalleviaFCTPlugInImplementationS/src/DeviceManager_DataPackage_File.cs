@@ -27,6 +27,20 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
 		#endregion
 
+		#region Constructor
+		public DeviceManager_DataPackage_File(System.IO.FileInfo oLocalFile, int iDeviceFilePathType, string strDeviceFile,
+			int iDeviceFileFileFlag, DateTime oFileFlag_CheckDate, int iDeviceFileFileOperation)
+			: base("FILEXC")
+		{
+			m_oLocalFile = oLocalFile;
+			m_iDeviceFilePathType = iDeviceFilePathType;
+			m_strDeviceFile = strDeviceFile;
+			m_iDeviceFileFileFlag = iDeviceFileFileFlag;
+			m_oFileFlag_CheckDate = oFileFlag_CheckDate;
+			m_iDeviceFileFileOperation = iDeviceFileFileOperation;
+		}
+		#endregion
+
 
         #region Property
 

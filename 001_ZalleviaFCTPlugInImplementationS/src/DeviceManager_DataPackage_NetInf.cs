@@ -54,8 +54,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			m_usiVersionReceived			= 0;
 			m_usiHeaderDataSend				= 1;
 			m_usiHeaderDataReceived			= 1;
-			m_caErrorReply[0]				= (char)0;
-			m_caErrorReply[1]				= (char)0;
+			m_caErrorReply[0]				= 0;
+			m_caErrorReply[1]				= 0;
 
 			// 390 bytes is the minimum size IsValidMuticasted accepts. Getters whose slice lies
 			// past the buffer end return zero, an empty string or a zero address instead of

@@ -216,7 +216,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			{
 			//		//Online
 			//		Disconnect				| != NULL			| true		| true	        
-					case eDeviceManager_NetworkState.SBOX_Online:
+					case eDeviceManager_NetworkState.Online:
 						// The image count is checked so a missing bitmap leaves the button without
 						// an image instead of throwing.
 						if (this.m_ilOnline.Images.Count >= 2)
@@ -237,7 +237,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 			//		//Offline 
 			//		Connect				| != NULL		| true			| false
-					case eDeviceManager_NetworkState.SBOX_Offline:
+					case eDeviceManager_NetworkState.Offline:
 						if (this.m_ilOnline.Images.Count >= 1)
 							this.m_bcOnline.Image = this.m_ilOnline.Images[0];
 						else
@@ -256,7 +256,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 			//		//Connect:Trying 
 			//		Connect				| != NULL		| false		| false
-					case eDeviceManager_NetworkState.SBOX_ConnectStopping:
+					case eDeviceManager_NetworkState.InProgress:
 						// Pushed is left as it was, so the toggle keeps its last visual state
 						// while the controls are disabled.
 						if (this.m_ilOnline.Images.Count >= 2)
@@ -306,7 +306,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			{
 				//Offline
 				//Connect und abfragen
-				case eDeviceManager_NetworkState.SBOX_Offline:
+				case eDeviceManager_NetworkState.Offline:
 				{
 					// A failed switch is ignored here. The controls are still refreshed from the
 					// resulting state.
@@ -319,7 +319,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 				//Online
 				//abschalten
-				case eDeviceManager_NetworkState.SBOX_Online:
+				case eDeviceManager_NetworkState.Online:
 					if (this.m_oPlugInModule.ActiveDeviceManager.SetNetworkOffline(false) == false)
 					{
 					}
@@ -327,7 +327,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 
 				//Connect:Trying oder OnlineTry oder OfflineTry
-				case eDeviceManager_NetworkState.SBOX_ConnectStopping:
+				case eDeviceManager_NetworkState.InProgress:
 					// While connecting or stopping, a click does nothing beyond refreshing the
 					// controls.
 					break;

@@ -260,7 +260,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 					try
 					{ // T R Y
 						if (ActiveDeviceManager != null)
-							if (ActiveDeviceManager.NetworkState == eDeviceManager_NetworkState.online)
+							if (ActiveDeviceManager.NetworkState == eDeviceManager_NetworkState.Online)
 								ActiveDeviceManager.SetNetworkOffline(false);
 					}
 					catch( Exception ex )
@@ -466,7 +466,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			string		strInformationType = strInformationBody;
 
 
-			this.UserInformationService_Write(eUserInformationServiceType.ElementLebensZyklus,
+			this.UserInformationService_Write(eUserInformationServiceType.ProgramStartStop,
 												strInformationBody,
 												strInformationOutputPage,
 												strInformationType,
@@ -1329,7 +1329,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 				string		strInformationType = strInformationBody;
 
 
-				this.UserInformationService_Write(eUserInformationServiceType.ElementLebensZyklus,
+				this.UserInformationService_Write(eUserInformationServiceType.ProgramStartStop,
 					strInformationBody,
 					strInformationOutputPage,
 					strInformationType,
@@ -2193,16 +2193,16 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 					switch (eType)
 					{ // S W I T C H
-						case eUserInformationServiceType.Fehler:
+						case eUserInformationServiceType.Error:
 							message.MessageType = COutputWindowMessage.eMessageType.eMessage;
 							break;
-						case eUserInformationServiceType.Warnung:
+						case eUserInformationServiceType.ProgramDiagnosis:
 							message.MessageType = COutputWindowMessage.eMessageType.eWarning;
 							break;
-						case eUserInformationServiceType.Information:
+						case eUserInformationServiceType.Recorded:
 							message.MessageType = COutputWindowMessage.eMessageType.eMessage;
 							break;
-						case eUserInformationServiceType.ElementLebensZyklus:
+						case eUserInformationServiceType.ProgramStartStop:
 							message.MessageType = COutputWindowMessage.eMessageType.eMessage;
 							break;
 						default:
@@ -2222,7 +2222,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			if (Preferences == null)
 				return (false);
 
-			if (Preferences.UserInformationServiceType == eUserInformationServiceType.Disabled)
+			if (Preferences.UserInformationServiceType == eUserInformationServiceType.Off)
 				return (true);
 
 			if ((int) Preferences.UserInformationServiceType <  (int) eType)
@@ -2488,7 +2488,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 			// -------------------------------------------------
 			// take offline 
-			bool				bOnline = (ActiveDeviceManager.NetworkState == eDeviceManager_NetworkState.online);
+			bool				bOnline = (ActiveDeviceManager.NetworkState == eDeviceManager_NetworkState.Online);
 			if (ActiveDeviceManager.SetNetworkOffline(false) == false)
 				return (false);
 

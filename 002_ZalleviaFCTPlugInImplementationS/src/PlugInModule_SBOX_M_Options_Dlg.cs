@@ -347,11 +347,11 @@ public class PlugInModule_SBOX_M_Options_Dlg
 			// If no radio button is checked, the stored service type is kept unchanged rather than
 			// being forced to one of the three.
 			if ( m_oRdoBInformationService_Off.Checked )
-				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.OFF;
+				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.Off;
 			else if ( m_oRdoBInformationService_Basic.Checked )
-				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.BASIC;
+				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.Recorded;
 			else if ( m_oRdoBInformationService_Extended.Checked )
-				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.EXTENDED;
+				m_oPlugInModule.Preferences.UserInformationServiceType    = eUserInformationServiceType.ProgramStartStop;
 			m_oPlugInModule.Preferences.UserInformationService_WriteLogFile         = m_oChbBInformationService_WriteLogFile.Checked;
 			m_oPlugInModule.Preferences.UserInformationService_SendNotificationEMail = m_oChbBInformationService_SendEMailNotification.Checked;
 			// Address and server are stored as typed, up to the 64 characters the text boxes
@@ -372,15 +372,15 @@ public class PlugInModule_SBOX_M_Options_Dlg
 		{
 			m_oChbAutoSaveAfterRecord.Checked              = m_oPlugInModule.Preferences.AutoSave;
 			// All three are cleared first. A stored type that matches none of them (for example
-			// EMAIL_TEST) leaves no radio button checked.
+			// ProgramDiagnosis) leaves no radio button checked.
 			m_oRdoBInformationService_Off.Checked          = false;
 			m_oRdoBInformationService_Basic.Checked        = false;
 			m_oRdoBInformationService_Extended.Checked     = false;
-			if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.OFF )
+			if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.Off )
 				m_oRdoBInformationService_Off.Checked = true;
-			else if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.BASIC )
+			else if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.Recorded )
 				m_oRdoBInformationService_Basic.Checked = true;
-			else if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.EXTENDED )
+			else if ( m_oPlugInModule.Preferences.UserInformationServiceType == eUserInformationServiceType.ProgramStartStop )
 				m_oRdoBInformationService_Extended.Checked = true;
 			m_oChbBInformationService_WriteLogFile.Checked          = m_oPlugInModule.Preferences.UserInformationService_WriteLogFile;
 			m_oChbBInformationService_SendEMailNotification.Checked = m_oPlugInModule.Preferences.UserInformationService_SendNotificationEMail;
@@ -452,9 +452,9 @@ public class PlugInModule_SBOX_M_Options_Dlg
 		String sNotificationEMailAddress         = m_oPlugInModule.Preferences.UserInformationService_NotificationEMailAddress;
 		String sNotificationEMailServer          = m_oPlugInModule.Preferences.UserInformationService_NotificationEMailServer;
 
-		// The type is EMAIL_TEST during the send, whatever service level the user has chosen, so
+		// The type is ProgramDiagnosis during the send, whatever service level the user has chosen, so
 		// the test also runs when the service is set to Off.
-		m_oPlugInModule.Preferences.UserInformationServiceType          = eUserInformationServiceType.EMAIL_TEST;
+		m_oPlugInModule.Preferences.UserInformationServiceType          = eUserInformationServiceType.ProgramDiagnosis;
 		m_oPlugInModule.Preferences.UserInformationService_SendNotificationEMail = m_oChbBInformationService_SendEMailNotification.Checked;
 		m_oPlugInModule.Preferences.UserInformationService_NotificationEMailAddress  = m_oTbEMailAddress.Text;
 		m_oPlugInModule.Preferences.UserInformationService_NotificationEMailServer   = m_oTbEMailServer.Text;
@@ -464,7 +464,7 @@ public class PlugInModule_SBOX_M_Options_Dlg
 		// The test mail body repeats its title.
 		String sBody = sTitle;
 
-		if ( m_oPlugInModule.UserInformationService_Write( eUserInformationServiceType.EMAIL_TEST,
+		if ( m_oPlugInModule.UserInformationService_Write( eUserInformationServiceType.ProgramDiagnosis,
 																											   sSubject,
 																											   sTitle,
 																											   sBody,

@@ -599,7 +599,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			#region ------------- Update Record Button State ----------------
 			switch (oActiveMultiSequenz.DeviceManager.NetworkState)
 			{
-				case eDeviceManager_NetworkState.Online_Idle:
+				case eDeviceManager_NetworkState.Online:
 					bool bIsAutoRepeat_Running=true;
 					bool bIsDeviceReady_To_DownloadRecord=false;
 					bool bIsAutoDownloadRecord_Running=false;
@@ -972,12 +972,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 						{
 							// Faster polling (50 ms or 0 ms between steps) is used only when auto
 							// repeat is on, or when an Immediate recording is between
-							// InitializeRecord and WaitSend_Record_Finished. Every other case
+							// InitializeRecord and Wait_RecordStopped. Every other case
 							// polls at 200 to 600 ms.
 							if(m_bRecordAutoRepeat_Active || 
 								((m_eDoRecordMode == eDevice_RecordMode.Immediate) &&
 								(m_eDoRecordStatus >= eRecordCtrl_RecordStatus.InitializeRecord&&
-								m_eDoRecordStatus <= eRecordCtrl_RecordStatus.WaitSend_Record_Finished)))
+								m_eDoRecordStatus <= eRecordCtrl_RecordStatus.Wait_RecordStopped)))
 							{
 								bAutoRepeatTimingChanged=true;
 							}
@@ -1532,7 +1532,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 				m_bArchivationInProgress=false;
 
 				//write user information into the FCT-Cookie
-				PlugInModule.UserInformationService_Write(eUserInformationServiceType.Mail,
+				PlugInModule.UserInformationService_Write(eUserInformationServiceType.Recorded,
 					strMsgPopUp,
 					strMsgSubject,
 					strMsgMailBody,
@@ -1654,7 +1654,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 						m_eDoRecordMode		=eDevice_RecordMode.Inactive;
 						m_eDoRecordStatus   =eRecordCtrl_RecordStatus.Inactive;
 						break;
-					case eDeviceManager_NetworkState.Online_Idle:
+					case eDeviceManager_NetworkState.Online:
 
 						MultiSequenz oActiveMultiSequenz = ActiveMultiSequenz;
 						if(oActiveMultiSequenz == null)

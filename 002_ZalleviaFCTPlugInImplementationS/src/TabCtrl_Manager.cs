@@ -268,7 +268,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			ctrlTabPage.Parent = m_oPlugInTabCtrl;
 			ctrlTabPage.AddEventHandlers();
 			ctrlTabPage.Tag = oTreeNode;
-			ctrlTabPage.ImageIndex = (int)eTabCtrlImageIndex.DeviceStatus;
+			ctrlTabPage.ImageIndex = (int)eTabCtrlImageIndex.DeviceSettings_Online;
 			ctrlTabPage.DisplayUpdateControls();
 			m_oPlugInTabCtrl.ResumeLayout();
 			return ctrlTabPage;
@@ -335,7 +335,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			ctrlTabPage.Parent = m_oPlugInTabCtrl;
 			ctrlTabPage.AddEventHandlers();
 			ctrlTabPage.Tag = oTreeNode;
-			ctrlTabPage.ImageIndex = (int)eTabCtrlImageIndex.PlaybackControl;
+			ctrlTabPage.ImageIndex = (int)eTabCtrlImageIndex.RecordedArchive_Player;
 			ctrlTabPage.DisplayUpdateControls();
 			m_oPlugInTabCtrl.ResumeLayout();
 			return ctrlTabPage;

@@ -687,16 +687,16 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
             {
                 switch (m_oPlugInModule.NetworkState)
                 {
-                    case Interfaces.eDeviceManager_NetworkState.Connected:
+                    case Interfaces.eDeviceManager_NetworkState.Online:
                     case Interfaces.eDeviceManager_NetworkState.State_Unknown:
                         {
-                            // Connected and State_Unknown share the online icon at offset 1; only
-                            // Not_Connected switches to the offline icon at offset 2. Any other
+                            // Online and State_Unknown share the online icon at offset 1; only
+                            // Offline switches to the offline icon at offset 2. Any other
                             // state leaves the current icon as it is.
                             m_oNetworkTreeNode.ImageIndex = m_iImageStartIndex + 1;
                             m_oNetworkTreeNode.SelectedImageIndex = m_iImageStartIndex + 1;
                         } break;
-                    case Interfaces.eDeviceManager_NetworkState.Not_Connected:
+                    case Interfaces.eDeviceManager_NetworkState.Offline:
                         {
                             // Offset 2 matches slot 2 loaded in LoadImages. With a start index of
                             // 10, for example, this sets image 12.
