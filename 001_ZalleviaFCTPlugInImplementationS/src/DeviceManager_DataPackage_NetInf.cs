@@ -1110,7 +1110,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64;
 				int iItemLength		= 8;
-				string strTemp		= "";
+				string strTemp		= value;
 
 				if (strTemp.Length > iItemLength)
 				{

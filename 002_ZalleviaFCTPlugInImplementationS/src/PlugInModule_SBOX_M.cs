@@ -1366,7 +1366,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 					OnBeforeDeviceInstanceNameChanged((string) InOutObject);
 					break;
 				case ePlugInCommando.eRename_DeviceInstanceName:
-					string	strOldName = (string) InOutObject;
+					string	strOldName = NetworkName;
 					if (! OnDeviceInstanceNameChanged((string) InOutObject))
 						InOutObject = strOldName;
 					break;
@@ -1906,6 +1906,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 								m_bModifiedFlag=true;
 				
 								EnvironmentChanged_Raise();
+								return (true);
 
 							} // I F
 
