@@ -66,7 +66,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 	}
 	#endregion
 
-	public class SBOX_M_DeviceStandIn
+	public partial class SBOX_M_DeviceStandIn
 	{
 		#region settings and state
 		private DeviceManager_DataPackage_NetInf m_oNetInf = new DeviceManager_DataPackage_NetInf();

@@ -30,7 +30,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 	#endregion
 
 	[Serializable]
-	public class SBOX_M_Device : Device_NetworkProperties, IDevice, IDevice_NetworkProperties, ICloneable, IDisposable
+	public partial class SBOX_M_Device : Device_NetworkProperties, IDevice, IDevice_NetworkProperties, ICloneable, IDisposable
 	{
 		#region members
 		[NonSerialized] private DeviceManager_Communicator_TCPIP m_oCommunicator = null;
