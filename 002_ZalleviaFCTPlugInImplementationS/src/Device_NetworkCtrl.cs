@@ -362,7 +362,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 					// Each delete failure is shown per device and the loop goes on. A row whose
 					// Tag is not a SingleSequenz is skipped.
-					foreach(ListViewItem oItem in m_oLstVDeviceList.SelectedItems)
+					foreach(ListViewItem oItem in new System.Collections.ArrayList(m_oLstVDeviceList.SelectedItems))
 					{
 						SingleSequenz oSingleSeq = oItem.Tag as SingleSequenz;
 						if (oSingleSeq != null)
@@ -404,7 +404,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 					// Iterates the whole list, not only the selection. Deleting may raise removal
 					// events that rebuild this list on the same thread, so a changed item
 					// collection during enumeration is possible.
-					foreach(ListViewItem oItem in m_oLstVDeviceList.Items)
+					foreach(ListViewItem oItem in new System.Collections.ArrayList(m_oLstVDeviceList.Items))
 					{
 						SingleSequenz oSingleSeq = oItem.Tag as SingleSequenz;
 						if (oSingleSeq != null)
@@ -461,7 +461,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 							System.Windows.Forms.Cursor oWaitCursor = Cursor.Current;
 							Cursor.Current = Cursors.WaitCursor;
 
-							foreach(ListViewItem oItem in m_oLstVDeviceList.SelectedItems)
+							foreach(ListViewItem oItem in new System.Collections.ArrayList(m_oLstVDeviceList.SelectedItems))
 							{
 								SingleSequenz oSingleSeq = oItem.Tag as SingleSequenz;
 								if (oSingleSeq != null)
