@@ -36,7 +36,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		private DeviceTestModule m_oModule = new DeviceTestModule();
 
 		#region stand-in processes
-		private static string StandIn()
+		internal static string StandIn()
 		{
 			for (DirectoryInfo oDir = new DirectoryInfo(Path.GetDirectoryName(typeof(DeviceTests).Assembly.Location)); oDir != null; oDir = oDir.Parent)
 			{
@@ -48,7 +48,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		/// <summary>Starts a device on a free data port and waits until it listens; returns the port.</summary>
-		private int StartDevice(string strName, params string[] straArgs)
+		internal int StartDevice(string strName, params string[] straArgs)
 		{
 			TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
 			oFree.Start();
@@ -78,7 +78,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		/// <summary>The settings of a device added by hand: address and data port.</summary>
-		private static Device_NetworkProperties Address(int iPort)
+		internal static Device_NetworkProperties Address(int iPort)
 		{
 			Device_NetworkProperties oProp = new Device_NetworkProperties();
 			oProp.DeviceNetwork_Address = "127.0.0.1";

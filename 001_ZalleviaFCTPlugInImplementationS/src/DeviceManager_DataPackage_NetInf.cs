@@ -747,7 +747,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			set
 			{
 				IPAddress ip = IPAddress.Loopback;
-				ip = IPAddress.Parse( value);
+				ip = (value.Length == 0) ? IPAddress.Any : IPAddress.Parse( value);	// "" is no gateway (0.0.0.0)
 
 				if (ip.AddressFamily == AddressFamily.InterNetwork)
 				{

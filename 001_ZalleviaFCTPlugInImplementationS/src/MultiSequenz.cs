@@ -477,11 +477,10 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				}
 			}
 
-			// The download result in bOK is not returned; this method returns true whenever the
-			// list exists. The recording flag is cleared even after a failed download.
+			// The recording flag is cleared even after a failed download.
 			SetRecordingFlag(false);
 
-			return true;
+			return bOK;
 		}
 
 		public bool AbortRecord()

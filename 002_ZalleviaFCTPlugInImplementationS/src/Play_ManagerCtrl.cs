@@ -179,6 +179,17 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 		}
 
 		/// <summary>
+		/// The page was selected: its recording becomes the archive's selected one, whose record
+		/// views the output page shows.
+		/// </summary>
+		protected override void OnTabPageSelected(object sender, System.EventArgs e)
+		{
+			if (PlugInModule != null && PlugInModule.MultiSequenzArchive != null && m_oMultiSequenz != null)
+				PlugInModule.MultiSequenzArchive.SelectedMultiSequenz = m_oMultiSequenz;
+			base.OnTabPageSelected(sender, e);
+		}
+
+		/// <summary>
 		/// Player settings changed (e.g. the time step): the time controls follow.
 		/// </summary>
 		private void OnMultiSequenzDataChanged(object sender, System.EventArgs e)

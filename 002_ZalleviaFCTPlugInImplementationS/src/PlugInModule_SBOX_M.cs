@@ -1387,6 +1387,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 				case ePlugInCommando.eChange_Language:
 					Language = (string) InOutObject;
 					break;
+				case ePlugInCommando.SaveMeasureData:
 				case ePlugInCommando.eSave:
 					SavePreferences(m_strFamilyPath);
 					iReturnValue = SavePlugInFile();

@@ -10,6 +10,7 @@
 //                not logged in, 0x33 in use by another session, 0x44 no such file, 0xFF unknown
 //  - files:      login / logout script (XMLOperationScript), the device plug-in file, Firmware.bin
 //                and every file sent to the device
+//  - services:   reset, firmware and the restart that takes network settings: DeviceStandIn_Services.cs
 //  - live image: "-ULIVEIM" answers a picture drawn from the device's state
 //////////////////////////////////////////////////////////////////////////
 using System;
@@ -90,6 +91,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 		public const string c_strLoginScript = "Zallevia.FCT.PlugInImplementation.SBOX_M.Device.LoginScript.xml";
 		public const string c_strLogoutScript = "Zallevia.FCT.PlugInImplementation.SBOX_M.Device.LogoutScript.xml";
 		public const string c_strFirmware = "Firmware.bin";
+		public const string c_strDhcpMask = "255.0.0.0";		// with DHCP: the command line's address, this mask, the address as gateway
 		#endregion
 
 		#region start
@@ -159,16 +161,16 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 			m_oNetInf.DeviceNetwork_Address = m_strDhcpAddress;
 			m_oNetInf.DeviceNetwork_DataPort = iPort;
 			m_oNetInf.DeviceNetwork_MessagePort = int.Parse(Arg(oArgs, "message-port", (iPort + 1).ToString()));
-			m_oNetInf.DeviceNetwork_Mask = "255.0.0.0";
+			m_oNetInf.DeviceNetwork_Mask = c_strDhcpMask;
 			m_oNetInf.DeviceNetwork_Gateway = m_strDhcpAddress;
 			m_oNetInf.DeviceNetwork_Search_TTL = 32;
 			m_oNetInf.CompanyDefinedName = Arg(oArgs, "company", "Zallevia SBOX-M");
 			m_oNetInf.HardwareVersion = Arg(oArgs, "hardware", "HW 1.0");
 			m_oNetInf.ApplicationTypeID = uint.Parse(Arg(oArgs, "app-type", "1"));
 			m_oNetInf.ApplicationTypeName = Arg(oArgs, "app-name", "SBOX-M");
-			uint uiVersion = 0;
-			foreach (string strPart in Arg(oArgs, "app-version", "1.0.0.0").Split('.'))
-				uiVersion = (uiVersion << 8) | byte.Parse(strPart);
+			uint uiVersion;
+			if (!ParseVersion(Arg(oArgs, "app-version", "1.0.0.0"), out uiVersion))
+				throw new FormatException("--app-version a.b.c.d");
 			m_oNetInf.ApplicationVersion = uiVersion;
 			m_oNetInf.RequiredExecutingAssemblyVersion = 0;
 			m_oNetInf.SetNetworkName(Arg(oArgs, "network-name", ""), ulong.Parse(Arg(oArgs, "network-id", "0")));
@@ -181,13 +183,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 			m_iLockTime_s = int.Parse(Arg(oArgs, "lock-time", "10"));
 			m_strPlugInPath = Path.GetFullPath(Arg(oArgs, "plugin", Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
 				"Zallevia.FCT.PlugInImplementation.SBOX_M.Device.dll")));
-			m_oFiles[c_strFirmware] = Encoding.ASCII.GetBytes("SBOX-M firmware " + m_oNetInf.ApplicationTypeName + " " + m_oNetInf.GetApplicationVersion()
-				+ " for " + m_oNetInf.HardwareVersion);
+			m_oFiles[c_strFirmware] = Encoding.ASCII.GetBytes(FirmwareImage(m_oNetInf.ApplicationTypeName, Arg(oArgs, "app-version", "1.0.0.0"), m_oNetInf.HardwareVersion));
 		}
 
 		public void Start()
 		{
-			StartDataPort();
+			StartDataPort(m_oNetInf.DeviceNetwork_Address);
 			Socket oSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			oSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			oSocket.Bind(new IPEndPoint(m_oSearchAddress, m_iSearchPort));
@@ -195,10 +196,10 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 			new Thread(new ParameterizedThreadStart(Multicast_Thread)) { IsBackground = true }.Start(oSocket);
 		}
 
-		private void StartDataPort()
+		private void StartDataPort(string strAddress)
 		{
 			HttpListener oListener = new HttpListener();
-			oListener.Prefixes.Add("http://" + m_oNetInf.DeviceNetwork_Address + ":" + m_oNetInf.DeviceNetwork_DataPort + "/");
+			oListener.Prefixes.Add("http://" + strAddress + ":" + m_oNetInf.DeviceNetwork_DataPort + "/");
 			m_oListener = oListener;
 			oListener.Start();
 			new Thread(new ParameterizedThreadStart(DataPort_Thread)) { IsBackground = true }.Start(oListener);
@@ -237,6 +238,11 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 					lock (this)
 						baReply = Answer(oBody.ToArray());
 				}
+				if (baReply == null && m_bRestarting)
+				{
+					oContext.Response.Abort();	// a restarting device answers nothing
+					return;
+				}
 				oContext.Response.StatusCode = baReply == null ? 404 : 200;
 				oContext.Response.ContentType = "application/octet-stream";
 				oContext.Response.ContentLength64 = baReply == null ? 0 : baReply.Length;
@@ -260,6 +266,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 		public byte[] Answer(byte[] baFrame)
 		{
 			string strCommand = baFrame.Length >= 8 ? Encoding.ASCII.GetString(baFrame, 0, 8) : "";
+			if (m_bRestarting)
+				return null;
 			DeviceManager_DataPackage oCommand = new DeviceManager_DataPackage();	// takes the name of the frame it reads
 			oCommand.SetData_FromResponse(baFrame);
 
@@ -276,8 +284,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 				case "-CLOGIN_":
 					return Login(oCommand.Data);
 				case "-CLOGOUT":
-					m_bLoggedIn = false;
-					return Status(0);
+					return Logout();
 				case "-UNETINF":
 					m_oNetInf.CommandName_Send = "-UNETINF";
 					return m_oNetInf.GetSendData();
@@ -290,10 +297,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 				case "-CPASSWD":
 					return ChangePassword(oCommand.Data);
 				case "-CRESET_":
-					// restarts once the reply is out
-					m_bLoggedIn = false;
-					ThreadPool.QueueUserWorkItem(delegate { Thread.Sleep(200); lock (this) Reboot(); });
-					return Status(0);
+					return Reset(oCommand.Data);
 				case "-DNETINF":
 					DeviceManager_DataPackage_NetInf oNetInf = new DeviceManager_DataPackage_NetInf();
 					oNetInf.CommandName_Request = strCommand;
@@ -306,6 +310,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 				case "-UFILEXC":
 				case "-DFILEXC":
 					return FileExchange(strCommand, baFrame);
+				case "-CRECINI": case "-CRECSTA": case "-CRECABO": case "-URECSTS": case "-URECDAT": return RecordAnswer(strCommand, oCommand);	// DeviceStandIn_Record.cs
 				case "-ULIVEIM":
 					DeviceManager_DataPackage oLive = new DeviceManager_DataPackage("LIVEIM");
 					oLive.CommandName_Send = strCommand;
@@ -371,6 +376,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 				return Status(0xFF);
 			if (strCommand == "-DFILEXC")
 			{
+				if (oRequest.DeviceFile == c_strFirmware && !FirmwareFits(oRequest.Data))
+				{
+					Console.WriteLine("refuses " + c_strFirmware + ": no firmware for " + m_oNetInf.HardwareVersion);
+					return Status(0xFF);
+				}
+				m_bFirmwareDownloaded |= oRequest.DeviceFile == c_strFirmware;
 				m_oFiles[oRequest.DeviceFile] = oRequest.Data;
 				Console.WriteLine("stored " + oRequest.DeviceFile + " (" + oRequest.Data.Length + " bytes)");
 				return Status(0);
@@ -477,6 +488,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 					byte[] baReply;
 					lock (this)
 						baReply = AnswerMulticast(baUniqueID, baPassword, baData);
+					// a search names the TTL of its replies in its header
+					DeviceManager_DataPackage oSearch = new DeviceManager_DataPackage();
+					oSearch.CommandName_Request = "-UNETINF";
+					if (baReply != null && oSearch.SetData_FromResponse(baData) && oSearch.HeaderData_Received > 0 && oReplySocket.Ttl != oSearch.HeaderData_Received)
+					{
+						oReplySocket.Ttl = (short)oSearch.HeaderData_Received;
+						Console.WriteLine("answers searches with TTL " + oReplySocket.Ttl);
+					}
 					if (baReply != null)
 					{
 						byte[] baEnvelope = MulticastEnvelope.Write(iPacketID, m_oNetInf.DeviceUniqueID_Bytes, baReply);
@@ -501,6 +520,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 		private byte[] AnswerMulticast(byte[] baUniqueID, byte[] baPassword, byte[] baData)
 		{
 			string strCommand = baData.Length >= 8 ? Encoding.ASCII.GetString(baData, 0, 8) : "";
+			if (m_bRestarting)
+				return null;
 			if (strCommand == "-UNETINF")
 			{
 				m_oNetInf.CommandName_Send = "-UNETINF";
@@ -521,12 +542,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 		}
 
 		/// <summary>
-		/// Restart: the session ends, network settings sent before take effect (with DHCP the device
-		/// gets the address of its command line), and the data port listens on the resulting address.
+		/// Restart: the session ends, the stored firmware runs, network settings sent before take
+		/// effect (with DHCP the device gets the address of its command line), and the data port
+		/// listens on the resulting address, or on the command line's where this machine has no such address.
 		/// </summary>
 		private void Reboot()
 		{
 			m_bLoggedIn = false;
+			RunFirmware();
 			if (m_oPendingNetInf == null)
 				return;
 			DeviceManager_DataPackage_NetInf oNew = m_oPendingNetInf;
@@ -536,23 +559,25 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.DeviceStandIn
 			m_oNetInf.DeviceNetwork_AddressSettings = oNew.DeviceNetwork_AddressSettings;
 			bool bDhcp = oNew.DeviceNetwork_AddressSettings == (int)ENetworkAddressingModes.DHCP;
 			m_oNetInf.DeviceNetwork_Address = bDhcp ? m_strDhcpAddress : oNew.DeviceNetwork_Address;
-			if (!bDhcp)
-			{
-				m_oNetInf.DeviceNetwork_Mask = oNew.DeviceNetwork_Mask;
-				m_oNetInf.DeviceNetwork_Gateway = oNew.DeviceNetwork_Gateway;
-			}
+			m_oNetInf.DeviceNetwork_Mask = bDhcp ? c_strDhcpMask : oNew.DeviceNetwork_Mask;
+			m_oNetInf.DeviceNetwork_Gateway = bDhcp ? m_strDhcpAddress : oNew.DeviceNetwork_Gateway;
 			if (oNew.DeviceNetwork_DataPort > 0)
 				m_oNetInf.DeviceNetwork_DataPort = oNew.DeviceNetwork_DataPort;
+			if (oNew.DeviceNetwork_MessagePort > 0)
+				m_oNetInf.DeviceNetwork_MessagePort = oNew.DeviceNetwork_MessagePort;
+			m_oNetInf.DeviceNetwork_Search_TTL = oNew.DeviceNetwork_Search_TTL;
 			HttpListener oOld = m_oListener;
 			m_oListener = null;
 			oOld.Close();
 			try
 			{
-				StartDataPort();
+				StartDataPort(m_oNetInf.DeviceNetwork_Address);
 			}
 			catch (Exception ex)
 			{
-				Console.Error.WriteLine("data port " + m_oNetInf.DeviceNetwork_Address + ":" + m_oNetInf.DeviceNetwork_DataPort + " unavailable: " + ex.Message);
+				Console.Error.WriteLine("data port " + m_oNetInf.DeviceNetwork_Address + ":" + m_oNetInf.DeviceNetwork_DataPort + " unavailable here ("
+					+ ex.Message + "), listens on " + m_strDhcpAddress);
+				StartDataPort(m_strDhcpAddress);
 			}
 			Console.WriteLine("rebooted: " + m_oNetInf.GetDisplayName() + " port " + m_oNetInf.DeviceNetwork_DataPort);
 		}

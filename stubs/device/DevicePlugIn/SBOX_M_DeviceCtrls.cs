@@ -1,13 +1,17 @@
 //////////////////////////////////////////////////////////////////////////
 // STAND-IN for the SBOX-M device plug-in's controls: the property control lists what the device
-// sent, the live control shows the live picture it fetches from the device, the record and play
-// controls show the record status and the recorded picture at the player's time.
+// sent, the live control shows the live picture it fetches from the device (and the recording
+// while one runs), the record control the record state and the newest sample, the play control
+// the recorded picture at the player's time, the export control writes the player window's
+// samples to files.
 //////////////////////////////////////////////////////////////////////////
 using System;
 using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 
+using Zallevia.FCT.PlugInImplementation.SBOX_M.Base;
 using Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces;
 
 namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
@@ -145,8 +149,11 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 				}
 				try
 				{
+					string strCaption = m_oDevice.Translate("Live", "Live") + " " + DateTime.Now.ToLongTimeString();
+					if (m_oDevice.RecordMode != eDevice_RecordMode.Inactive)
+						strCaption += " - " + SBOX_M_RecordCtrl.RecordState(m_oDevice);
 					if (!IsDisposed && IsHandleCreated)
-						BeginInvoke(new MethodInvoker(delegate { ShowPicture(oImage, m_oDevice.Translate("Live", "Live") + " " + DateTime.Now.ToLongTimeString()); }));
+						BeginInvoke(new MethodInvoker(delegate { ShowPicture(oImage, strCaption); }));
 				}
 				catch (Exception)
 				{
@@ -165,26 +172,160 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 		}
 	}
 
-	/// <summary>The recorded picture at the player's (or exporter's) current time.</summary>
-	public class SBOX_M_PlayCtrl : SBOX_M_PictureCtrl, IDevice_PlayerCtrl, IDevice_ExportCtrl
+	/// <summary>The recorded picture at the player's current time (in the player page and the output page's record views).</summary>
+	public class SBOX_M_PlayCtrl : SBOX_M_PictureCtrl, IDevice_PlayerCtrl, IDevice_RecordCtrl
 	{
+		private DateTime m_oFrameTime = DateTime.MinValue;
+
 		public SBOX_M_PlayCtrl(SBOX_M_Device oDevice) : base(oDevice) { }
 
 		public void OnDisplayRecordData(object sender, DisplayDataEventArgs e)
 		{
-			ISequenzData_Image itfData = m_oDevice.SequenzDataList == null ? null : m_oDevice.SequenzDataList.GetSequenzData(e.FrameTime) as ISequenzData_Image;
-			ShowPicture(itfData == null ? null : (Image)itfData.Image.Clone(), e.FrameTime.ToString("G"));
+			if (InvokeRequired)
+			{
+				BeginInvoke(new DisplayData(OnDisplayRecordData), new object[] { sender, e });
+				return;
+			}
+			m_oFrameTime = e.FrameTime;
+			DisplayUpdateControls();
 		}
-	}
-
-	/// <summary>The device's record mode and status.</summary>
-	public class SBOX_M_RecordCtrl : SBOX_M_PictureCtrl, IDevice_RecordCtrl
-	{
-		public SBOX_M_RecordCtrl(SBOX_M_Device oDevice) : base(oDevice) { DisplayUpdateControls(); }
 
 		public void DisplayUpdateControls()
 		{
-			ShowPicture(null, m_oDevice.RecordMode_GetString(m_oDevice.RecordMode) + " / " + m_oDevice.RecordStatus_GetString(m_oDevice.RecordStatus));
+			ISequenzDataList itfList = m_oDevice.SequenzDataList;
+			SBOX_M_SequenzData oData = itfList == null ? null : itfList.GetSequenzData(m_oFrameTime) as SBOX_M_SequenzData;
+			ShowPicture(oData == null ? null : oData.NewImage(), oData == null ? m_oFrameTime.ToString("G")
+				: oData.Time.ToString("HH:mm:ss.fff") + " (" + (itfList.IndexOf(oData) + 1) + " / " + itfList.Count + ")");
+		}
+
+		/// <summary>The time of the sample shown, MinValue for none.</summary>
+		public DateTime SampleTime
+		{
+			get
+			{
+				ISequenzData itfData = m_oDevice.SequenzDataList == null ? null : m_oDevice.SequenzDataList.GetSequenzData(m_oFrameTime) as ISequenzData;
+				return itfData == null ? DateTime.MinValue : itfData.Time;
+			}
+		}
+	}
+
+	/// <summary>The device's record mode and status, its samples and the newest sample the configurator has of it.</summary>
+	public class SBOX_M_RecordCtrl : SBOX_M_PictureCtrl, IDevice_RecordCtrl, ITabPage_BasicCtrl
+	{
+		private SBOX_M_SequenzData m_oShown = null;
+
+		public SBOX_M_RecordCtrl(SBOX_M_Device oDevice) : base(oDevice) { DisplayUpdateControls(); }
+
+		public event EventHandler SelectedIndexChanged;
+		public event EventHandler TabPageSelected;
+		public event EventHandler TabPageDeSelected;
+		public void LoadPreferences(string strFamilyPath) { }
+		public void SavePreferences(string strFamilyPath) { }
+
+		public void DisplayUpdateControls()
+		{
+			SBOX_M_SequenzDataList oList = m_oDevice.SequenzDataList as SBOX_M_SequenzDataList;
+			SBOX_M_SequenzData oLast = oList == null ? null : oList.Last;
+			ShowPicture(oLast == m_oShown ? m_oPicture.Image : (oLast == null ? null : oLast.NewImage()), RecordState(m_oDevice)
+				+ (oList == null ? "" : ", " + oList.Count + " " + m_oDevice.Translate("SamplesHere", "Bilder hier")));
+			m_oShown = oLast;
+		}
+
+		/// <summary>Mode / status, samples on the device and its record time, as it reported them last.</summary>
+		internal static string RecordState(SBOX_M_Device oDevice)
+		{
+			if (!oDevice.DeviceOnline)
+				return oDevice.Translate("Offline", "Getrennt");
+			return oDevice.RecordMode_GetString(oDevice.RecordMode) + " / " + oDevice.RecordStatus_GetString(oDevice.RecordStatus) + ", "
+				+ oDevice.RecordSamples + " " + oDevice.Translate("SamplesOnDevice", "Bilder im Gerät") + " ("
+				+ (oDevice.RecordTime_ms / 1000.0) + " s)";
+		}
+	}
+
+	/// <summary>Writes the samples of the player window (start to stop time of the recording) to PNG files.</summary>
+	public class SBOX_M_ExportCtrl : UserControl, IDevice_ExportCtrl
+	{
+		private SBOX_M_Device m_oDevice;
+		private Label m_oLblRange = new Label();
+		private Button m_oBtnExport = new Button();
+
+		public SBOX_M_ExportCtrl(SBOX_M_Device oDevice)
+		{
+			m_oDevice = oDevice;
+			m_oBtnExport.Text = m_oDevice.Translate("Export", "Exportieren...");
+			m_oBtnExport.SetBounds(4, 4, 110, 24);
+			m_oBtnExport.Click += new EventHandler(OnExportClick);
+			m_oLblRange.SetBounds(120, 4, 400, 24);
+			m_oLblRange.TextAlign = ContentAlignment.MiddleLeft;
+			Controls.Add(m_oBtnExport);
+			Controls.Add(m_oLblRange);
+			Size = new Size(520, 32);
+		}
+
+		public double DisplayPreferredAspectRatio { get { return 520.0 / 32.0; } }
+
+		/// <summary>The recording's player window.</summary>
+		private MultiSequenz MultiSequenz
+		{
+			get
+			{
+				SingleSequenz oSingleSequenz = m_oDevice.SingleSequenz as SingleSequenz;
+				return oSingleSequenz == null ? null : oSingleSequenz.MultiSequenz;
+			}
+		}
+
+		public void OnDisplayRecordData(object sender, DisplayDataEventArgs e)
+		{
+			MultiSequenz oMultiSequenz = MultiSequenz;
+			if (oMultiSequenz == null || IsDisposed)
+				return;
+			string strRange = oMultiSequenz.Play_StartTime.ToString("HH:mm:ss.fff") + " - " + oMultiSequenz.Play_StopTime.ToString("HH:mm:ss.fff") + ": "
+				+ Samples(oMultiSequenz.Play_StartTime, oMultiSequenz.Play_StopTime).Count + " " + m_oDevice.Translate("Samples", "Bilder");
+			if (InvokeRequired)
+				BeginInvoke(new MethodInvoker(delegate { m_oLblRange.Text = strRange; }));
+			else
+				m_oLblRange.Text = strRange;
+		}
+
+		private System.Collections.ArrayList Samples(DateTime oFrom, DateTime oTo)
+		{
+			System.Collections.ArrayList oaSamples = new System.Collections.ArrayList();
+			if (m_oDevice.SequenzDataList != null)
+				lock (m_oDevice.SequenzDataList.SyncRoot)
+					foreach (SBOX_M_SequenzData oData in m_oDevice.SequenzDataList)
+						if (oData.Time >= oFrom && oData.Time <= oTo)
+							oaSamples.Add(oData);
+			return oaSamples;
+		}
+
+		/// <summary>Writes each sample from oFrom to oTo as "device name_time.png" into the folder; returns how many.</summary>
+		public int Export(string strFolder, DateTime oFrom, DateTime oTo)
+		{
+			Directory.CreateDirectory(strFolder);
+			string strName = m_oDevice.DeviceName;
+			foreach (char c in Path.GetInvalidFileNameChars())
+				strName = strName.Replace(c, '_');
+			System.Collections.ArrayList oaSamples = Samples(oFrom, oTo);
+			foreach (SBOX_M_SequenzData oData in oaSamples)
+				File.WriteAllBytes(Path.Combine(strFolder, strName + "_" + oData.Time.ToString("yyyyMMdd_HHmmss_fff") + ".png"), oData.Picture);
+			return oaSamples.Count;
+		}
+
+		private void OnExportClick(object sender, EventArgs e)
+		{
+			MultiSequenz oMultiSequenz = MultiSequenz;
+			if (oMultiSequenz == null)
+				return;
+			using (FolderBrowserDialog oDialog = new FolderBrowserDialog())
+			{
+				oDialog.SelectedPath = Path.Combine(oMultiSequenz.PlugInModule.ProjectPath, "Export");
+				Directory.CreateDirectory(oDialog.SelectedPath);
+				if (oDialog.ShowDialog(this) != DialogResult.OK)
+					return;
+				int iCount = Export(oDialog.SelectedPath, oMultiSequenz.Play_StartTime, oMultiSequenz.Play_StopTime);
+				MessageBox.Show(this, string.Format(m_oDevice.Translate("Exported", "{0} Bilder von {1} nach {2} exportiert."), iCount, m_oDevice.DeviceName, oDialog.SelectedPath),
+					m_oDevice.Translate("ExportTitle", "Export"));
+			}
 		}
 	}
 }

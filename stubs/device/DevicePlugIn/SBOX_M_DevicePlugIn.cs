@@ -3,8 +3,8 @@
 // configurator (SingleSequenz.InitializeDevicePlugIn loads it and takes the IDevice_PlugInManager).
 // It reaches the device (stubs/device/Device) only through the project's communicator and
 // data package classes: "-CSYNCRO", "-CLOGIN_", "-CLOGOUT", "-UNETINF" / "-DNETINF" for the
-// device's net-info and names, "-ULIVEIM" for the live picture. Recording is not done yet:
-// the record members report an inactive device and refuse to start.
+// device's net-info and names, "-ULIVEIM" for the live picture; its record part (and the
+// recorded data) is in SBOX_M_DeviceRecord.cs.
 //////////////////////////////////////////////////////////////////////////
 using System;
 using System.Collections;
@@ -150,6 +150,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 			}
 			if (bKeepName && strName.Length > 0 && strName != oNetInf.DeviceName)
 				SetDeviceName(strName);
+			PollRecordStatus();
 			if (itfProgressCallback != null)
 				itfProgressCallback.Increment(lSteps);
 			DeviceStatusChanged_Raise();
@@ -296,30 +297,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 		}
 		#endregion
 
-		#region status and recording
-		/// <summary>Online and not recording (as Record_ManagerCtrl expects of an idle device), offline standby.</summary>
-		public eDevice_DeviceStatus DeviceStatus { get { return DeviceOnline ? eDevice_DeviceStatus.Idle_Recording_Inactiv : eDevice_DeviceStatus.Standby; } }
-		public int DeviceStatus_ErrorCode { get { return 0; } }
-		public string DeviceStatus_GetString(eDevice_DeviceStatus eStatus) { return Translate("DeviceStatus." + eStatus, eStatus == eDevice_DeviceStatus.Standby ? "Bereit" : "Bereit, keine Aufnahme"); }
-		public string DeviceStatus_ErrorCode_GetString(int iErrorCode) { return iErrorCode == 0 ? Translate("NoError", "kein Fehler") : Translate("ErrorCode", "Fehler") + " " + iErrorCode; }
-		public eDevice_RecordMode RecordMode { get { return eDevice_RecordMode.Inactive; } }
-		public string RecordMode_GetString(eDevice_RecordMode eMode) { return Translate("RecordMode." + eMode, eMode.ToString()); }
-		/// <summary>No recording runs: Finished while online, unknown (Inactive) while offline.</summary>
-		public eDevice_RecordStatus RecordStatus { get { return DeviceOnline ? eDevice_RecordStatus.Finished : eDevice_RecordStatus.Inactive; } }
-		public string RecordStatus_GetString(eDevice_RecordStatus eStatus) { return Translate("RecordStatus." + eStatus, eStatus.ToString()); }
-
-		// recording itself is not done yet: a record cannot be started; with none running, abort and stop are done at once
-		public bool InitializeRecord(eDevice_RecordMode eMode, System.Net.IPAddress oAddress) { return false; }
-		public bool StartRecord(eDevice_RecordMode eMode) { return false; }
-		public bool AbortRecord() { return true; }
-		public bool RecordDownloadData() { return false; }
-		public bool IsRecord_Initialized() { return false; }
-		public bool IsRecord_Recorded() { return false; }
-		public bool IsRecord_Stopped() { return true; }
-		public bool IsRecord_DataStatusReceived() { return false; }
-		public bool IsRecordDownloadData_Ready() { return false; }
-		#endregion
-
 		#region controls
 		/// <summary>The device's live picture ("-ULIVEIM"), null when it cannot be had.</summary>
 		internal Image GetLiveImage()
@@ -334,76 +311,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Device
 		public Control GetNewLiveCtrl() { return new SBOX_M_LiveCtrl(this); }
 		public Control GetNewRecordCtrl() { return new SBOX_M_RecordCtrl(this); }
 		public Control GetNewPlayCtrl() { return new SBOX_M_PlayCtrl(this); }
-		public Control GetNewExportCtrl() { return new SBOX_M_PlayCtrl(this); }
+		public Control GetNewExportCtrl() { return new SBOX_M_ExportCtrl(this); }
 		#endregion
 	}
 
-	#region recorded data
-	[Serializable]
-	public class SBOX_M_SequenzData : ISequenzData_Image
-	{
-		private DateTime m_oTime;
-		private Image m_oImage;
-
-		public SBOX_M_SequenzData(DateTime oTime, Image oImage)
-		{
-			m_oTime = oTime;
-			m_oImage = oImage;
-		}
-
-		public DateTime Time { get { return m_oTime; } }
-		public Image Image { get { return m_oImage; } }
-	}
-
-	/// <summary>The recorded samples of one device, ordered by time (kept in memory and in the project file).</summary>
-	[Serializable]
-	public class SBOX_M_SequenzDataList : ArrayList, ISequenzDataList, IDisposable
-	{
-		[NonSerialized] private ISingleSequenz m_itfSingleSequenz = null;
-		[NonSerialized] private IDevice m_itfDevice = null;
-
-		public void Initialize(ISingleSequenz itfSingleSequenz, IDevice itfDevice)
-		{
-			m_itfSingleSequenz = itfSingleSequenz;
-			m_itfDevice = itfDevice;
-		}
-
-		public bool SequenzDataListFile_SetUsage(bool bUse, bool bUseTemp) { return true; }
-		public DateTime GetMinTime() { return Count == 0 ? DateTime.MinValue : ((ISequenzData)this[0]).Time; }
-		public DateTime GetMaxTime() { return Count == 0 ? DateTime.MaxValue : ((ISequenzData)this[Count - 1]).Time; }
-
-		/// <summary>The last sample taken at or before the time, null before the first.</summary>
-		public object GetSequenzData(DateTime oTime)
-		{
-			object oFound = null;
-			foreach (ISequenzData oData in this)
-				if (oData.Time <= oTime)
-					oFound = oData;
-			return oFound;
-		}
-
-		/// <summary>Start and stop time of the recording, one after the other.</summary>
-		public ArrayList GetSequenzData_StartTimes_StopTimes()
-		{
-			return Count == 0 ? new ArrayList() : new ArrayList(new object[] { GetMinTime(), GetMaxTime() });
-		}
-
-		public ArrayList GetSequenzData_TriggerTimes() { return new ArrayList(); }
-		public StringCollection GetProjectFiles() { return new StringCollection(); }
-		public StringCollection GetTempFiles() { return new StringCollection(); }
-		public bool BeforeNetworkNameChanged(string strNewNetworkName) { return true; }
-		public bool NetworkNameChanged(string strNewNetworkName) { return true; }
-		public bool BeforeProjectPathChanged() { return true; }
-		public bool ProjectPathChanged(string strNewProjectPath) { return true; }
-
-		public override object Clone()
-		{
-			SBOX_M_SequenzDataList oClone = new SBOX_M_SequenzDataList();
-			oClone.AddRange(this);
-			return oClone;
-		}
-
-		public void Dispose() { }
-	}
-	#endregion
 }
