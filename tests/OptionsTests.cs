@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 using Zallevia.FCT.Host;
@@ -122,6 +123,39 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 				string strMail = File.ReadAllText(Directory.GetFiles(Path.Combine(strMailDir, "new"))[0]);
 				Assert.Contains("X-RcptTo: service@example.org", strMail);
 				Assert.Contains("Subject: SBO..-M Network Netz:  Test-Email", strMail);
+				oHost.ClosePlugIn(false);
+			}
+		}
+
+		[Fact]
+		public void ResetKnownDevices_ForgetsTheStoredPasswords_SoTheNextConnectAsksForOne()
+		{
+			using (CHostForm oHost = new CHostForm())
+			using (System.Windows.Forms.Timer oTimer = new System.Windows.Forms.Timer())
+			{
+				Assert.True(oHost.OpenPlugIn(Path.Combine(m_strFolder, "Netz"), HostTests.CreateFamilyFolder(m_strFolder)));
+				DeviceManager oManager = oHost.PlugIn.ActiveDeviceManager;
+				Device_NetworkProperties oProp = DeviceTests.Address(20100);
+				oManager.EnterEncodeDevicePassword("secret1", oProp, true);
+				Assert.NotEmpty(oManager.GetDevicePassword(oProp));
+
+				// as the options dialog does on 'Yes'
+				oHost.PlugIn.Preferences.ResetKnownDeviceList();
+				string strAsked = null;
+				oTimer.Interval = 200;
+				oTimer.Tick += delegate
+				{
+					foreach (Form oForm in Application.OpenForms)
+						if (oForm is Device_EnterPassword_Dlg)
+						{
+							strAsked = oForm.Text;
+							oForm.Close();
+							return;
+						}
+				};
+				oTimer.Start();
+				Assert.Null(oManager.GetDevicePassword(oProp));
+				Assert.NotNull(strAsked);
 				oHost.ClosePlugIn(false);
 			}
 		}
