@@ -31,8 +31,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 	public class DeviceTests : IDisposable
 	{
 		private const string c_strPassword = "secret1";
-		private List<Process> m_oaDevices = new List<Process>();
-		private int m_iSearchPort = ((IPEndPoint)new UdpClient(0).Client.LocalEndPoint).Port;
+		internal List<Process> m_oaDevices = new List<Process>();
+		internal int m_iSearchPort = ((IPEndPoint)new UdpClient(0).Client.LocalEndPoint).Port;
 		private DeviceTestModule m_oModule = new DeviceTestModule();
 
 		#region stand-in processes
@@ -47,13 +47,19 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			throw new FileNotFoundException("build stubs/device/Device/SBOX_M_DeviceStandIn.csproj first");
 		}
 
-		/// <summary>Starts a device on a free data port and waits until it listens; returns the port.</summary>
-		internal int StartDevice(string strName, params string[] straArgs)
+		internal static int FreePort()
 		{
 			TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
 			oFree.Start();
 			int iPort = ((IPEndPoint)oFree.LocalEndpoint).Port;
 			oFree.Stop();
+			return iPort;
+		}
+
+		/// <summary>Starts a device on a free data port and waits until it listens; returns the port.</summary>
+		internal int StartDevice(string strName, params string[] straArgs)
+		{
+			int iPort = FreePort();
 			ProcessStartInfo oStart = new ProcessStartInfo("mono", "\"" + StandIn() + "\" --port " + iPort + " --password " + c_strPassword
 				+ " --name \"" + strName + "\" --search-port " + m_iSearchPort + " --parent " + Process.GetCurrentProcess().Id + " " + string.Join(" ", straArgs));
 			oStart.UseShellExecute = false;

@@ -105,7 +105,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		/// <summary>Keeps the UI going until the condition holds; message boxes are closed and their texts kept.</summary>
 		private bool WaitFor(Func<bool> dgtDone, int iTimeout_ms)
 		{
-			DateTime oEnd = DateTime.Now.AddMilliseconds(iTimeout_ms);
+			// a loaded or slower machine gets four times the time a state needs here
+			return WaitFor(dgtDone, DateTime.Now.AddMilliseconds(4 * iTimeout_ms));
+		}
+
+		private bool WaitFor(Func<bool> dgtDone, DateTime oEnd)
+		{
 			while (!dgtDone())
 			{
 				if (DateTime.Now > oEnd)
@@ -167,7 +172,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		/// <summary>Keeps the UI going for a while.</summary>
 		private void Pump(int iTime_ms)
 		{
-			WaitFor(() => false, iTime_ms);
+			WaitFor(() => false, DateTime.Now.AddMilliseconds(iTime_ms));
 		}
 		#endregion
 

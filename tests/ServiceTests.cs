@@ -28,66 +28,34 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 	public class ServiceTests : IDisposable
 	{
 		private const string c_strPassword = "secret1";
-		private List<Process> m_oaDevices = new List<Process>();
-		private int m_iSearchPort = ((IPEndPoint)new UdpClient(0).Client.LocalEndPoint).Port;
+		private DeviceTests m_oDevices = new DeviceTests();
 		private DeviceTestModule m_oModule = new DeviceTestModule();
 		private string m_strFolder = Path.Combine(Path.GetTempPath(), "ServiceTests-" + Guid.NewGuid().ToString("N"));
 
 		public ServiceTests()
 		{
 			// the devices of these tests answer on a search port of their own
-			Manager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port = m_iSearchPort;
+			Manager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port = m_oDevices.m_iSearchPort;
 			Manager.NetworkDiscoveryProperties.DeviceNetwork_Search_Time = 1000;
 			Directory.CreateDirectory(m_strFolder);
 		}
 
 		public void Dispose()
 		{
-			foreach (Process oProcess in m_oaDevices)
-				if (!oProcess.HasExited)
-					oProcess.Kill();
+			m_oDevices.Dispose();
 			try { Directory.Delete(m_strFolder, true); } catch (IOException) {}
 		}
 
 		private DeviceManager Manager { get { return m_oModule.ActiveDeviceManager; } }
 
 		#region stand-in, search and dialogs
-		private static int FreePort()
-		{
-			TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
-			oFree.Start();
-			int iPort = ((IPEndPoint)oFree.LocalEndpoint).Port;
-			oFree.Stop();
-			return iPort;
-		}
-
-		/// <summary>Starts a device "Cam" on a free data port and waits until it listens; returns the port.</summary>
-		private int StartDevice()
-		{
-			int iPort = FreePort();
-			ProcessStartInfo oStart = new ProcessStartInfo("mono", "\"" + DeviceTests.StandIn() + "\" --port " + iPort + " --password " + c_strPassword
-				+ " --name Cam --hardware \"HW 1.0\" --search-port " + m_iSearchPort + " --parent " + Process.GetCurrentProcess().Id);
-			oStart.UseShellExecute = false;
-			m_oaDevices.Add(Process.Start(oStart));
-			for (int i = 0; i < 100; i++, Thread.Sleep(100))
-				try
-				{
-					new TcpClient("127.0.0.1", iPort).Close();
-					return iPort;
-				}
-				catch (SocketException)
-				{
-				}
-			throw new TimeoutException("device stand-in did not start");
-		}
-
 		/// <summary>The net-info of the device that the search finds with this data port or unique ID.</summary>
 		private IDevice_NetworkProperties Find(Func<IDevice_NetworkProperties, bool> fWanted)
 		{
 			for (int i = 0; i < 10; i++)
 			{
 				Device_NetworkPropertyList oFound = new Device_NetworkPropertyList();
-				new DeviceManager_Communicator_Multicast(Manager, IPAddress.Parse("239.255.2.3"), m_iSearchPort, 1).FindDevices_Multicast(oFound, 1000);
+				new DeviceManager_Communicator_Multicast(Manager, IPAddress.Parse("239.255.2.3"), m_oDevices.m_iSearchPort, 1).FindDevices_Multicast(oFound, 1000);
 				foreach (IDevice_NetworkProperties itfProp in oFound)
 					if (fWanted(itfProp))
 						return itfProp;
@@ -207,14 +175,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void J2_DiscoverySettings_UsedByTheNextSearch_SavedWithTheProject_DefaultsRestored()
 		{
-			StartDevice();
+			m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			string strProject = Path.Combine(m_strFolder, "Netz");
 			string strFamily = HostTests.CreateFamilyFolder(m_strFolder);
 			using (CHostForm oHost = new CHostForm())
 			{
 				Assert.True(oHost.OpenPlugIn(strProject, strFamily));
 				DeviceManager oManager = oHost.PlugIn.ActiveDeviceManager;
-				oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port = m_iSearchPort;
+				oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port = m_oDevices.m_iSearchPort;
 				using (new Answers().Step("Device_NetworkDiscoveryProperties_Dlg", oForm =>
 				{
 					Ctrl<ComboBox>(oForm, "m_oCoBDeviceNetwork_Search_TTL").SelectedIndex = 1;
@@ -240,7 +208,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 				DeviceManager oManager = oHost.PlugIn.ActiveDeviceManager;
 				Assert.Equal(2, oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_TTL);
 				Assert.Equal(3000, oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_Time);
-				Assert.Equal(m_iSearchPort, oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port);
+				Assert.Equal(m_oDevices.m_iSearchPort, oManager.NetworkDiscoveryProperties.DeviceNetwork_Search_Port);
 				using (new Answers().Step("Device_NetworkDiscoveryProperties_Dlg", oForm =>
 				{
 					Ctrl<Button>(oForm, "m_oBtnDefaultValues").PerformClick();
@@ -256,7 +224,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void J6_AddManuallyPingsTheDevice_AStoppedDeviceIsNotReachable()
 		{
-			int iPort = StartDevice();
+			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			Device_NetworkProperties oProp = new Device_NetworkProperties();
 			oProp.SetDeviceName("SBO..-M 1");
 			using (Answers oAnswers = new Answers().Step("Device_NetworkProperty_Dlg", oForm =>
@@ -272,8 +240,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 				Assert.Equal(iPort, oDialog.m_oDevice_NetworkProperties.DeviceNetwork_DataPort);
 				Assert.True(Manager.DeviceService_PingForDevice(oDialog.m_oDevice_NetworkProperties));
 
-				m_oaDevices[0].Kill();
-				m_oaDevices[0].WaitForExit();
+				m_oDevices.m_oaDevices[0].Kill();
+				m_oDevices.m_oaDevices[0].WaitForExit();
 				Assert.False(Manager.DeviceService_PingForDevice(oDialog.m_oDevice_NetworkProperties));
 				Assert.Contains(oAnswers.Messages, strText => strText.StartsWith("Bei der Prüfung der Verbindung zu Gerät 127.0.0.1 traten folgende Fehler auf"));
 			}
@@ -282,7 +250,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void J6_ChangePassword_TheStoreKeepsTheNewOne_TheOldOneIsRefused()
 		{
-			Device_NetworkProperties oProp = DeviceTests.Address(StartDevice());
+			Device_NetworkProperties oProp = DeviceTests.Address(m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\""));
 			byte[] baOld = Manager.EnterEncodeDevicePassword(c_strPassword, oProp, true);
 			using (new Answers().Step("Device_ChangePassword_Dlg", oForm =>
 			{
@@ -303,7 +271,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void J6_ChangeNetworkSettings_TheNextSearchReportsThem_TheDeviceAnswersOnItsNewPort()
 		{
-			int iPort = StartDevice(), iNewPort = FreePort();
+			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\""), iNewPort = DeviceTests.FreePort();
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
 			Manager.EnterEncodeDevicePassword(c_strPassword, itfProp, true);
 			using (Answers oAnswers = new Answers().Step("Device_ChangeNetworkSettings_Dlg", oForm =>
@@ -330,7 +298,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void J7_ChangeFirmware_ResetConnectBackupDownload_TheDeviceReportsTheNewVersion()
 		{
-			int iPort = StartDevice();
+			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
 			Manager.EnterEncodeDevicePassword(c_strPassword, itfProp, true);
 			m_oModule.Preferences.MostRecentFirmwareFile = FirmwareFile("new.sbof", "HW 1.0", "1.2.0.0");
@@ -370,7 +338,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		[Fact]
 		public void Refusals_WrongOldPassword_EmptyFields_FirmwareForOtherHardware()
 		{
-			int iPort = StartDevice();
+			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
 			Manager.EnterEncodeDevicePassword(c_strPassword, itfProp, true);
 			m_oModule.Preferences.MostRecentFirmwareFile = FirmwareFile("other.sbof", "HW 9.9", "1.2.0.0");
