@@ -10,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
+using Zallevia.FCT.Host;
 using Zallevia.FCT.PlugInImplementation.SBOX_M.Base;
 using Zallevia.FCT.PlugInImplementation.SBOX_M.Base.Interfaces;
 using Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces;
@@ -33,7 +34,22 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		private const string c_strPassword = "secret1";
 		internal List<Process> m_oaDevices = new List<Process>();
 		internal int m_iSearchPort = ((IPEndPoint)new UdpClient(0).Client.LocalEndPoint).Port;
-		private DeviceTestModule m_oModule = new DeviceTestModule();
+		private string m_strFolder = Path.Combine(Path.GetTempPath(), "DeviceTests-" + Guid.NewGuid().ToString("N"));
+		private CHostForm m_oHost;
+
+		/// <summary>The plug-in module as the host stand-in opens it, on first use.</summary>
+		internal PlugInModule_SBOX_M Module
+		{
+			get
+			{
+				if (m_oHost == null)
+				{
+					m_oHost = new CHostForm();
+					Assert.True(m_oHost.OpenPlugIn(Path.Combine(m_strFolder, "Netz"), HostTests.CreateFamilyFolder(m_strFolder)));
+				}
+				return m_oHost.PlugIn;
+			}
+		}
 
 		#region stand-in processes
 		internal static string StandIn()
@@ -78,9 +94,15 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 
 		public void Dispose()
 		{
+			if (m_oHost != null)
+			{
+				m_oHost.ClosePlugIn(false);
+				m_oHost.Dispose();
+			}
 			foreach (Process oProcess in m_oaDevices)
 				if (!oProcess.HasExited)
 					oProcess.Kill();
+			try { Directory.Delete(m_strFolder, true); } catch (IOException) {}
 		}
 
 		/// <summary>The settings of a device added by hand: address and data port.</summary>
@@ -100,7 +122,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		{
 			int iPort1 = StartDevice("Cam 1"), iPort2 = StartDevice("Cam 2");
 			Device_NetworkPropertyList oFound = new Device_NetworkPropertyList();
-			new DeviceManager_Communicator_Multicast(m_oModule.ActiveDeviceManager, IPAddress.Parse("239.255.2.3"), m_iSearchPort, 1)
+			new DeviceManager_Communicator_Multicast(Module.ActiveDeviceManager, IPAddress.Parse("239.255.2.3"), m_iSearchPort, 1)
 				.FindDevices_Multicast(oFound, 1500);
 
 			Dictionary<int, string> oNames = new Dictionary<int, string>();
@@ -114,7 +136,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		public void Login_RefusesWrongPassword_LocksAfterThree_RefusesASecondSession_ChangesPassword()
 		{
 			Device_NetworkProperties oProp = Address(StartDevice("Cam", "--lock-time", "2"));
-			DeviceManager oManager = m_oModule.ActiveDeviceManager;
+			DeviceManager oManager = Module.ActiveDeviceManager;
 			byte[] baRight = oManager.EnterEncodeDevicePassword(c_strPassword, oProp, false);
 			byte[] baWrong = oManager.EnterEncodeDevicePassword("wrong", oProp, false);
 			DeviceManager_Communicator_TCPIP oFirst = new DeviceManager_Communicator_TCPIP(oManager, oProp);
@@ -142,9 +164,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		public void AddDevice_TransfersAndLoadsThePlugIn_GoesOfflineAndOnline_RenamesAndDeletes()
 		{
 			int iPort = StartDevice("Cam 1");
-			string strPlugIn = Path.Combine(m_oModule.FamilyPath, "Zallevia.FCT.PlugInImplementation.SBOX_M.Device.dll");
+			string strPlugIn = Path.Combine(Module.FamilyPath, "Zallevia.FCT.PlugInImplementation.SBOX_M.Device.dll");
 			File.Delete(strPlugIn);
-			DeviceManager oManager = m_oModule.ActiveDeviceManager;
+			DeviceManager oManager = Module.ActiveDeviceManager;
 			Device_NetworkProperties oProp = Address(iPort);
 			oManager.EnterEncodeDevicePassword(c_strPassword, oProp, true);
 
@@ -158,7 +180,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			Assert.Equal(string.Format("00:0E:F0:01:{0:X2}:{1:X2}", iPort >> 8, iPort & 0xFF), itfDevice.DeviceUniqueID);
 			Assert.Equal(eDeviceManager_NetworkState.Online, oManager.NetworkState);
 			ListView oProperties = (ListView)itfDevice.GetNewPropertyCtrl();
-			Assert.Contains(oProperties.Items.Cast<ListViewItem>(), oItem => oItem.SubItems[1].Text == "Test network (7)");
+			Assert.Contains(oProperties.Items.Cast<ListViewItem>(), oItem => oItem.SubItems[1].Text == Module.NetworkName + " (" + Module.NetworkID + ")");
 
 			Assert.True(oManager.SetNetworkOffline(true));
 			Assert.False(itfDevice.DeviceOnline);
@@ -179,46 +201,5 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			oOther.Send_Login(oManager.GetDevicePassword(oProp));
 			oOther.DisConnect();
 		}
-	}
-
-	/// <summary>The plug-in module as the device manager sees it; the family folder is the plug-in's folder.</summary>
-	internal class DeviceTestModule : IDevicePlugInModule_SBOX_M
-	{
-		private MultiSequenz m_oMultiSequenz;
-		private Preferences m_oPreferences = new Preferences();
-		private string m_strProject = Path.Combine(Path.GetTempPath(), "sbox_m_devicetests" + Guid.NewGuid().ToString("N")) + "/";
-
-		public DeviceTestModule()
-		{
-			// as when a host loads the plug-in module: its folder becomes a probing path of Assembly.Load
-			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PlugInModule_SBOX_M).TypeHandle);
-			Directory.CreateDirectory(m_strProject);
-			m_oMultiSequenz = new MultiSequenz(this);
-		}
-
-		public object HelpDelegate { get { return null; } }
-		public void AddHelpSupport(object oHelpTarget) { }
-		public string Language { get { return "DE"; } set { } }
-		public event EventHandler LanguageChanged;
-		public string Translate(string strID) { return null; }
-		public string Translate(string strID, string strDefault) { return strDefault; }
-		public ITabPage_DeviceSettings AddDeviceSettingsControls(SingleSequenz oSingleSequenz) { return null; }
-		public void RemoveDeviceSettingsControls(SingleSequenz oSingleSequenz) { }
-		public ITabPage_ArchiveRecord AddArchiveRecordControls(MultiSequenz oMultiSequenz) { return null; }
-		public void RemoveArchiveRecordControls(MultiSequenz oMultiSequenz) { }
-		public System.Reflection.Assembly ExecutingAssembly { get { return typeof(DeviceManager).Assembly; } }
-		public Version ExecutingAssemblyVersion { get { return ExecutingAssembly.GetName().Version; } }
-		public event EventHandler EnvironmentChanged;
-		public string NetworkName { get { return "Test network"; } }
-		public ulong NetworkID { get { return 7; } }
-		public string FamilyPath { get { return Path.GetDirectoryName(ExecutingAssembly.Location) + "/"; } }
-		public string ProjectPath { get { return m_strProject; } }
-		public string TempFileFolderPath { get { return m_strProject; } }
-		public bool UseTempFileFolder { get { return false; } }
-		public MultiSequenz ActiveMultiSequenz { get { return m_oMultiSequenz; } }
-		public MultiSequenzList MultiSequenzArchive { get { return null; } }
-		public DeviceManager ActiveDeviceManager { get { return m_oMultiSequenz.DeviceManager; } }
-		public Preferences Preferences { get { return m_oPreferences; } }
-		public event EventHandler DisplayUpdate;
 	}
 }

@@ -29,7 +29,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 	{
 		private const string c_strPassword = "secret1";
 		private DeviceTests m_oDevices = new DeviceTests();
-		private DeviceTestModule m_oModule = new DeviceTestModule();
 		private string m_strFolder = Path.Combine(Path.GetTempPath(), "ServiceTests-" + Guid.NewGuid().ToString("N"));
 
 		public ServiceTests()
@@ -46,7 +45,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			try { Directory.Delete(m_strFolder, true); } catch (IOException) {}
 		}
 
-		private DeviceManager Manager { get { return m_oModule.ActiveDeviceManager; } }
+		private DeviceManager Manager { get { return m_oDevices.Module.ActiveDeviceManager; } }
 
 		#region stand-in, search and dialogs
 		/// <summary>The net-info of the device that the search finds with this data port or unique ID.</summary>
@@ -164,7 +163,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			oItem.ApplicationVersion = (uint)(oVersion.Major << 24 | oVersion.Minor << 16 | oVersion.Build << 8 | oVersion.Revision);
 			oItem.ShortInfoText_DE = "SBOX-M " + strVersion + " für " + strHardware;
 			oItem.FirmwareData = Encoding.ASCII.GetBytes("SBOX-M firmware SBOX-M " + strVersion + " for " + strHardware + "\n");
-			FirmwareList oList = new FirmwareList(0, m_oModule);
+			FirmwareList oList = new FirmwareList(0, m_oDevices.Module);
 			oList.Add(oItem);
 			string strPath = Path.Combine(m_strFolder, strName);
 			oList.SaveFirmwareFile(strPath);
@@ -301,7 +300,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
 			Manager.EnterEncodeDevicePassword(c_strPassword, itfProp, true);
-			m_oModule.Preferences.MostRecentFirmwareFile = FirmwareFile("new.sbof", "HW 1.0", "1.2.0.0");
+			m_oDevices.Module.Preferences.MostRecentFirmwareFile = FirmwareFile("new.sbof", "HW 1.0", "1.2.0.0");
 			string strBackup = Path.Combine(m_strFolder, "backup.sbof");
 			string strCurrent = null;
 			using (Answers oAnswers = new Answers()
@@ -328,8 +327,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			Assert.Equal("Firmware SBOX-M V1.0.0.0\r\nfür Hardware Version HW 1.0", strCurrent);
 
 			// the backup holds the firmware the device ran; after its restart the device runs the new one
-			FirmwareList oBackup = new FirmwareList(0, m_oModule);
-			Assert.True(oBackup.LoadFirmwareFile(strBackup, m_oModule));
+			FirmwareList oBackup = new FirmwareList(0, m_oDevices.Module);
+			Assert.True(oBackup.LoadFirmwareFile(strBackup, m_oDevices.Module));
 			Assert.Equal("SBOX-M firmware SBOX-M 1.0.0.0 for HW 1.0\n", Encoding.ASCII.GetString(Assert.Single(oBackup).FirmwareData));
 			Assert.Equal(0, oBackup.GetMostSuitableFirmwareIndex("HW 1.0", 1));
 			Assert.NotNull(Find(itfFound => itfFound.DeviceUniqueID == itfProp.DeviceUniqueID && itfFound.GetApplicationVersion() == "V 1.2.0.0"));
@@ -341,7 +340,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
 			Manager.EnterEncodeDevicePassword(c_strPassword, itfProp, true);
-			m_oModule.Preferences.MostRecentFirmwareFile = FirmwareFile("other.sbof", "HW 9.9", "1.2.0.0");
+			m_oDevices.Module.Preferences.MostRecentFirmwareFile = FirmwareFile("other.sbof", "HW 9.9", "1.2.0.0");
 			using (Answers oAnswers = new Answers()
 				.Step("Device_ChangePassword_Dlg", oForm =>
 				{
