@@ -86,6 +86,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			{
 				Assert.True(oHost.OpenPlugIn(strProject, strFamily));
 				Assert.Equal("Halle 7", oHost.PlugIn.ActiveMultiSequenz.MultiSequenzName);
+				Assert.Equal("Netz", oHost.DeviceTreeNode.Text);	// never renamed: the folder's name
 				oHost.ClosePlugIn(false);
 			}
 
@@ -143,6 +144,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 				oHost.ChangeProjectFolder(strMoved);
 				Assert.Equal(strMoved, oHost.PlugIn.ProjectPath);
 				Assert.True(File.Exists(strMoved + "SBOx-M Network.sbop"));
+				oHost.ClosePlugIn(false);
+			}
+			// the renamed, saved network reopens under its new name
+			using (CHostForm oHost = new CHostForm())
+			{
+				Assert.True(oHost.OpenPlugIn(Path.Combine(m_strFolder, "Moved"), CreateFamilyFolder(m_strFolder)));
+				Assert.Equal("Halle 7", oHost.PlugIn.NetworkName);
+				Assert.Equal("Halle 7", oHost.DeviceTreeNode.Text);
 				oHost.ClosePlugIn(false);
 			}
 		}

@@ -16,6 +16,8 @@ namespace Zallevia.FCT.Host
 	public class CHostForm : Form
 	{
 		#region Fields
+		/// <summary>The host keeps a renamed network's name with the project, in this file of the project folder.</summary>
+		private const string		NetworkNameFile = "Network name.txt";
 		private PlugInModule_SBOX_M	m_oPlugIn = null;
 		private string				m_strProjectPath = "";
 		private string				m_strNetworkName = "";
@@ -111,7 +113,8 @@ namespace Zallevia.FCT.Host
 
 		#region Plug-in
 		/// <summary>
-		/// Opens the plug-in on the project folder; the network is named after the folder. The
+		/// Opens the plug-in on the project folder; the network has the name the host saved with the
+		/// project, else the folder's name. The
 		/// family folder holds the plug-in's data files (translation table, preferences). Returns
 		/// false when the plug-in could not be opened (it has shown its message then).
 		/// </summary>
@@ -119,7 +122,8 @@ namespace Zallevia.FCT.Host
 		{
 			m_strProjectPath = WithSeparator(strProjectPath);
 			Directory.CreateDirectory(m_strProjectPath);
-			m_strNetworkName = Path.GetFileName(m_strProjectPath.TrimEnd(Path.DirectorySeparatorChar));
+			m_strNetworkName = File.Exists(m_strProjectPath + NetworkNameFile) ? File.ReadAllText(m_strProjectPath + NetworkNameFile).Trim() :
+				Path.GetFileName(m_strProjectPath.TrimEnd(Path.DirectorySeparatorChar));
 			ShowProjectPath();
 
 			m_oDeviceTreeNode = new CTreeNode(m_strNetworkName, 0, 0);
@@ -176,6 +180,7 @@ namespace Zallevia.FCT.Host
 		public int Save()
 		{
 			object oData = null;
+			File.WriteAllText(m_strProjectPath + NetworkNameFile, m_strNetworkName);
 			return m_oPlugIn.SendPlugInCommand(ePlugInCommando.eSave, ref oData);
 		}
 
@@ -219,6 +224,7 @@ namespace Zallevia.FCT.Host
 		public void ClosePlugIn(bool bSaveChanges)
 		{
 			if (m_oPlugIn == null) return;
+			if (bSaveChanges) File.WriteAllText(m_strProjectPath + NetworkNameFile, m_strNetworkName);
 			m_oPlugIn.ClosePlugIn(bSaveChanges);
 			m_oPlugIn.Dispose();
 			m_oPlugIn = null;
