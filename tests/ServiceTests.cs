@@ -247,18 +247,39 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J6_ChangePassword_TheStoreKeepsTheNewOne_TheOldOneIsRefused()
+		public void J6_ChangePassword_FromTheDeviceManagerDialog_TheStoreKeepsTheNewOne_TheOldOneIsRefused()
 		{
 			Device_NetworkProperties oProp = DeviceTests.Address(m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\""));
 			byte[] baOld = Manager.EnterEncodeDevicePassword(c_strPassword, oProp, true);
-			using (new Answers().Step("Device_ChangePassword_Dlg", oForm =>
+			string strStatus = null;
+			bool bPasswordEnabled = false;
+			using (Answers oAnswers = new Answers()
+				.Step("DeviceManager_Dlg", oForm => Ctrl<ListView>(oForm, "m_oLstVNetworkList").Items.Count > 0, oForm =>
+				{
+					// the user selects the device it found and clicks Passwort
+					ListViewItem oItem = Ctrl<ListView>(oForm, "m_oLstVNetworkList").Items[0];
+					strStatus = oItem.SubItems[2].Text;
+					oItem.Selected = true;
+					ToolBar oToolBar = Ctrl<ToolBar>(oForm, "m_oToolBar");
+					ToolBarButton oButton = oToolBar.Buttons.Cast<ToolBarButton>().First(oTbButton => oTbButton.Text == "Passwort");
+					bPasswordEnabled = oButton.Enabled;
+					if (bPasswordEnabled)
+						typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oToolBar, new object[] { new ToolBarButtonClickEventArgs(oButton) });
+					oForm.Close();
+				})
+				.Step("Device_ChangePassword_Dlg", oForm =>
+				{
+					Enter(oForm, "m_oTbOldPassword", c_strPassword);
+					Enter(oForm, "m_oTbNewPassword", "secret2");
+					Enter(oForm, "m_oTbNewPassword2", "secret2");
+					Ctrl<Button>(oForm, "m_oBtnOKClose").PerformClick();
+				}))
 			{
-				Enter(oForm, "m_oTbOldPassword", c_strPassword);
-				Enter(oForm, "m_oTbNewPassword", "secret2");
-				Enter(oForm, "m_oTbNewPassword2", "secret2");
-				Ctrl<Button>(oForm, "m_oBtnOKClose").PerformClick();
-			}))
-				Assert.True(Manager.DeviceService_ChangePassword(oProp));
+				Manager.ShowDeviceManager_Dialog();
+				Assert.Equal("Verbindbar", strStatus);
+				Assert.True(bPasswordEnabled);
+				Assert.Contains("Das Passwort wurde erfolgreich geändert.", oAnswers.Messages);
+			}
 
 			Assert.Equal(Manager.EnterEncodeDevicePassword("secret2", oProp, false), Manager.KnownDevices_GetCreate(oProp, false).DevicePassword);
 			DeviceManager_Communicator_TCPIP oConnection = Manager.DeviceService_CreateConnection(oProp);
