@@ -29,8 +29,6 @@ namespace System.Management
 			List<ManagementObject> oAdapters = new List<ManagementObject>();
 			foreach (NetworkInterface oInterface in NetworkInterface.GetAllNetworkInterfaces())
 			{
-				if (oInterface.OperationalStatus == OperationalStatus.Down)
-					continue;
 				IPInterfaceProperties oProperties = oInterface.GetIPProperties();
 				List<string> oAddresses = new List<string>();
 				List<string> oMasks = new List<string>();
