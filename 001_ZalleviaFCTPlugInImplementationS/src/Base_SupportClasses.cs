@@ -80,6 +80,16 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			if (itfProgressCallback != null)
 				lBackIndex = itfProgressCallback.GetCurrentPosition() + lUseProgressSteps;
 
+			// Skript validieren wenn noch nicht geschehen (Member m_bValidated )
+			if (!(m_bValidated)) {
+				if (!ValidateScript()) {
+					if (itfProgressCallback != null)
+						itfProgressCallback.StepTo(lBackIndex);
+					Trace.Write("DeviceManager_FileExchangeScript - ExecuteScriptFehler: Fehler ValidateScript failed");
+					return false;
+				}
+			}
+
 			if (m_oOperationScript.m_oaOperationScript.Count <= 0) {
 				Trace.Write("DeviceManager_FileExchangeScript: ExecuteScript hat keine Einträge");
 				if (itfProgressCallback != null)
@@ -96,16 +106,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 					itfProgressCallback.StepTo(lBackIndex);
 				Trace.Write("DeviceManager_FileExchangeScript - ExecuteScriptFehler: m_itfCommunicator == null");
 				return false;
-			}
-
-			// Skript validieren wenn noch nicht geschehen (Member m_bValidated )
-			if (!(m_bValidated)) {
-				if (!ValidateScript()) {
-					if (itfProgressCallback != null)
-						itfProgressCallback.StepTo(lBackIndex);
-					Trace.Write("DeviceManager_FileExchangeScript - ExecuteScriptFehler: Fehler ValidateScript failed");
-					return false;
-				}
 			}
 
 			if (m_oOperationScript == null) {
@@ -212,8 +212,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			// LocalFileFlag prüfen (le_FileFlag_Always, le_FileFlag_NotExists, le_FileFlag_NewerInDevice,le_FileFlag_Force)
 			switch (oFileTransfer.m_oLocalFile.m_bFileFlag) {
 				case (int)Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.ENUM_FILETRANFSERFLAG.le_FileFlag_Always:
-					bUpload = false;
-					oPackageFile.LocalFile_FileMode = FileMode.Truncate;
+					bUpload = true;
+					oPackageFile.LocalFile_FileMode = FileMode.Create;
 					break;
 
 				case (int)Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.ENUM_FILETRANFSERFLAG.le_FileFlag_NotExists:
@@ -235,7 +235,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
 				case (int)Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.ENUM_FILETRANFSERFLAG.le_FileFlag_Force:
 					bUpload = true;
-					oPackageFile.LocalFile_FileMode = FileMode.Append;
+					oPackageFile.LocalFile_FileMode = FileMode.Create;
 					break;
 			} // switch
 
@@ -263,10 +263,13 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 								string strCreateDirectoryName = oLocalFileInfo.Name.Remove(oLocalFileInfo.Name.Length - oLocalFileInfo.Extension.Length, oLocalFileInfo.Extension.Length);
 								CArchivate oArchivate = new CArchivate(strCreateDirectoryName, oLocalFileInfo.DirectoryName);
 								string strBack = oArchivate.ExtractFilesFromArchive(oLocalFileInfo.DirectoryName,"*.*", true);
-								if (strBack != null)
+								if (strBack != null) {
 									Trace.WriteLine("UploadFromDevice: ExtractFilesFromArchive has failed with message: >" + strBack + "<for file: " + oLocalFileInfo.Name);
+									bBack = false;
+								}
 							}
-							oLocalFileInfo.Delete();
+							if (bBack)
+								oLocalFileInfo.Delete();
 						}
 						break;
 					case (int)Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.ENUM_FILETRANFSEROPERATION.file_operation_extract:
@@ -359,6 +362,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			if (bDownload) {
 				try {
 					if (!oPackageFile.SendPackage(m_itfCommunicator)) {
+						Trace.WriteLine("FileExchangeScript:DownloadToDevice konnte Datei nicht zum Gerät senden: " + oPackageFile.DeviceFile);
+						bBack = false;
 					}
 				}
 				catch (Exception oE) {
