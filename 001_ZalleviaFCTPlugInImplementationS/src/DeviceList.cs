@@ -55,6 +55,17 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
             Deserialize(oSerInfo, oStrmContext);
         }
+
+        /// <summary>
+        /// Standard serialization constructor; the device manager is not part of the stored data
+        /// and stays unset here.
+        /// </summary>
+        protected DeviceList(SerializationInfo oSerInfo, StreamingContext oStrmContext)
+        {
+            m_oaArrayList    = new ArrayList();
+
+            Deserialize(oSerInfo, oStrmContext);
+        }
         #endregion Constructors
 
 
