@@ -15,7 +15,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
     {
         private DeviceManager m_oDeviceManager = null;
         bool m_bMulticastReceivThread_Stop;
-        ArrayList m_oaMulticast_ResponsePackages = new ArrayList();
+        ArrayList m_oaMulticast_ResponsePackages = ArrayList.Synchronized(new ArrayList());
         IPAddress m_IPMulticastGroup;
         int m_iMulticastPort;
         int m_iMulticastTTL;
