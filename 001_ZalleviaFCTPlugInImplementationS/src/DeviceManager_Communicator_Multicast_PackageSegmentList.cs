@@ -57,8 +57,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
             if (m_bIsVirgin)
             {
-                if (uiPackageSegment >= uiPackageSegments)
-                    bRetVal = false;
+                if ((!bRetVal) || (uiPackageSegment >= uiPackageSegments))
+                    return false;
 
                 m_bIsVirgin = false;
                 m_oaSegmentArray = new byte[uiPackageSegments][];
