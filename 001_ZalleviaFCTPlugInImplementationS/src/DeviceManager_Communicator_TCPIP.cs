@@ -245,7 +245,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
             m_oLastDataTime = DateTime.Now;
             if (iBytesRead == 0)
             {
-              break;
+              throw new DeviceCommunicationException(null, "Transmit Data Response incomplete");
             }
             
             //Datenstream adjustieren um weitere Header-Content zu lesen
