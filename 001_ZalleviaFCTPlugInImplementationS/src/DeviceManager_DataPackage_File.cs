@@ -146,14 +146,15 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				if( !m_oLocalFile.Exists)
 					return null;
 
-				FileStream oFileStream = m_oLocalFile.OpenRead();
-			
-				if( !oFileStream.CanRead )
-					return null;
+				using( FileStream oFileStream = m_oLocalFile.OpenRead() )
+				{
+					if( !oFileStream.CanRead )
+						return null;
 
-				m_baData = new byte[oFileStream.Length];
-				if( oFileStream.Length != oFileStream.Read(m_baData, 0, (int)oFileStream.Length))
-					return null;
+					m_baData = new byte[oFileStream.Length];
+					if( oFileStream.Length != oFileStream.Read(m_baData, 0, (int)oFileStream.Length))
+						return null;
+				}
 			}
 
 			// m_strDeviceFile must not be null, and characters outside ASCII become '?'. An empty
@@ -366,7 +367,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 		
 					try
 					{
-						System.IO.FileStream oFileStream = m_oLocalFile.Open(m_eLocalFile_FileMode);
+						System.IO.FileStream oFileStream = m_oLocalFile.Open(m_eLocalFile_FileMode, System.IO.FileAccess.Write);
 
 						if( !oFileStream.CanWrite )
 							return false;
