@@ -769,6 +769,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                             (arrIpAdrresses[index].Length > 0))
                         {
                             IPAddress deviceAddr = IPAddress.Parse(arrIpAdrresses[index]);
+                            if (deviceAddr.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork) continue;
                             IPAddress adrs = deviceAddr;
                             // Every address of an adapter is tried with every mask and every
                             // gateway of that adapter, not only with its paired entry.
@@ -796,6 +797,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                                 for (int indexGW = 0; indexGW < arrGateway.Length; indexGW++)
                                 {
                                     IPAddress deviceGW = IPAddress.Parse(arrGateway[indexGW]);
+                                    if (deviceGW.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork) continue;
                                     IPAddress gw = deviceGW;
 
                                     // mask ip-address. get ip and mask it with subnetmask
@@ -855,7 +857,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 									        adrs = new IPAddress(newHA);
 
                                             //Search upto Max
-                                            adrsOutsideRange = ((sn.Address & adrs.Address) == 0);
+                                            adrsOutsideRange = ((sn.Address & adrs.Address) == 0) || ((sn.Address & adrs.Address) != (sn.Address & deviceAddr.Address));
                                         }
                                         else 
                                         {
