@@ -124,7 +124,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			// 
 			// m_oBtnOKClose
 			// 
-			this.m_oBtnOKClose.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_oBtnOKClose.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.m_oBtnOKClose.Location = new System.Drawing.Point(56, 240);
 			this.m_oBtnOKClose.Name = "m_oBtnOKClose";
@@ -250,7 +249,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 		{
 			bool bValid = true ;
 
-			if( m_oTbPassword.Text.Length < 0 )
+			if( m_oTbPassword.Text.Length == 0 )
 			{
 				System.Windows.Forms.MessageBox.Show("Bitte Passwort eingeben") ;
 				bValid = false ;
@@ -266,14 +265,13 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				// and the dialog then closes with OK.
 				if( "Zallevia" == m_strPassword )
 					System.Windows.Forms.MessageBox.Show( 
-						PlugInModule.Translate( "Device_EnterPassword_Dlg.Warning1", 
+						m_oDeviceManager.Translate( "Device_EnterPassword_Dlg.Warning1", 
 							"Achtung: Sie verwenden das Auslieferungspasswort, dies stellt ein Sicherheitsrisiko dar. Bitte ändern Sie das Passwort des Gerätes umgehend !" ), 
-						PlugInModule.Translate( "DialogTitle.Warning", "Warnung" ), 
+						m_oDeviceManager.Translate( "DialogTitle.Warning", "Warnung" ), 
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Warning ) ;
 
-				// The caller of ShowDialog receives OK here, the same result as the button's own
-				// DialogResult.
+				// The OK button has no DialogResult of its own, so the dialog closes with OK only here.
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
