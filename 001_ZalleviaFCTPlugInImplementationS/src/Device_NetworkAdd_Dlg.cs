@@ -443,15 +443,15 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base {
 				// is IsDeviceConnectable.
 				string sStatus = "";
 				if(bConnectable == true)
-					sStatus = PlugInModule.Translate("Status.Connectable", "Verbindbar");
+					sStatus = DeviceManager.Translate("Status.Connectable", "Verbindbar");
 				else if(bSupported == false)
-					sStatus = PlugInModule.Translate("Status.NotSupported","Gerät wird nicht unterstützt");
+					sStatus = DeviceManager.Translate("Status.NotSupported","Gerät wird nicht unterstützt");
 				else if(bInNetwork == true)
-					sStatus	= PlugInModule.Translate("Status.InNetwork", "Bereits im Kamera-Netzwerk");
+					sStatus	= DeviceManager.Translate("Status.InNetwork", "Bereits im Kamera-Netzwerk");
 				else if(bAddressOK==false)
-					sStatus = PlugInModule.Translate("Status.NotConnectable_NetworkSettings", "Nicht verbindbar (keine passende oder gültige Netzwerkeinstellungen)");
+					sStatus = DeviceManager.Translate("Status.NotConnectable_NetworkSettings", "Nicht verbindbar (keine passende oder gültige Netzwerkeinstellungen)");
 				else 
-					sStatus = PlugInModule.Translate("Status.NotConnectable_DeviceInUse", "Nicht verbindbar (Verbunden mit anderem Benutzer)");
+					sStatus = DeviceManager.Translate("Status.NotConnectable_DeviceInUse", "Nicht verbindbar (Verbunden mit anderem Benutzer)");
 
 
 				// With "display all" off, only connectable devices are shown. The rest are removed
@@ -489,7 +489,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base {
 							oNewListViewItem.Checked	= false;
 						}
 						if(bSupported==false)
-							oNewListViewItem.Text		= oNewListViewItem.Text + " (" + PlugInModule.Translate("Device_NetworkAdd_Dlg.NotSupported", "Gerät wird nicht vom Plugin unterstützt") + ")";
+							oNewListViewItem.Text		= oNewListViewItem.Text + " (" + DeviceManager.Translate("Device_NetworkAdd_Dlg.NotSupported", "Gerät wird nicht vom Plugin unterstützt") + ")";
 
 
 						m_oLstVNetworkList.Items.Add(oNewListViewItem);
@@ -511,7 +511,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base {
 							oListViewItem.Checked	= false;
 						}
 						if(bSupported==false)
-							oListViewItem.Text		= oListViewItem.Text + " (" + PlugInModule.Translate("Device_NetworkAdd_Dlg.NotSupported", "Gerät wird nicht vom Plugin unterstützt") + ")";
+							oListViewItem.Text		= oListViewItem.Text + " (" + DeviceManager.Translate("Device_NetworkAdd_Dlg.NotSupported", "Gerät wird nicht vom Plugin unterstützt") + ")";
 
 					} // if(bNewItem == true)
 				} else {
