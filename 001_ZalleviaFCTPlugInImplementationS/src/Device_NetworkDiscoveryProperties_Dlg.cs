@@ -272,9 +272,10 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			// Only 64 and 255 trigger the warning. The value is already stored and the dialog
 			// still closes with OK.
 			if (m_oDevice_NetworkDiscoveryProperties.DeviceNetwork_Search_TTL > 32)
-				System.Windows.Forms.MessageBox.Show(PlugInModule.Translate("Device_NetworkDiscoveryProperties_Dlg.SecurityWarning" , "Achtung:\nSicherheitshinweis\nMit dieser Einstellung werden auch Geräte ausserhalb ihrer Firma/Organisation gefunden.") ,  PlugInModule.Translate("DialogTitle.Warning" , "Warnung") , System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+				System.Windows.Forms.MessageBox.Show(m_oDeviceManager.Translate("Device_NetworkDiscoveryProperties_Dlg.SecurityWarning" , "Achtung:\nSicherheitshinweis\nMit dieser Einstellung werden auch Geräte ausserhalb ihrer Firma/Organisation gefunden.") ,  m_oDeviceManager.Translate("DialogTitle.Warning" , "Warnung") , System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
 			// The list holds whole seconds, stored as milliseconds, e.g. "3" becomes 3000.
-			m_oDevice_NetworkDiscoveryProperties.DeviceNetwork_Search_Time = (int) (1000.0 * System.Convert.ToDouble(m_oCoBDeviceNetwork_Search_Time.Text));
+			if (m_oCoBDeviceNetwork_Search_Time.SelectedIndex >= 0)
+				m_oDevice_NetworkDiscoveryProperties.DeviceNetwork_Search_Time = (int) (1000.0 * System.Convert.ToDouble(m_oCoBDeviceNetwork_Search_Time.Text));
 
 		}
 
