@@ -71,6 +71,10 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 		{
 			if( disposing )
 			{
+				IDevice_ExportCtrl itfExportCtrl = m_oExportCtrl as IDevice_ExportCtrl ;
+
+				if( itfExportCtrl != null && m_oSingleSequenz != null && m_oSingleSequenz.MultiSequenz != null )
+					m_oSingleSequenz.MultiSequenz.DisplayRecordData -= new Zallevia.FCT.PlugInImplementation.SBOX_M.Interfaces.DisplayData( itfExportCtrl.OnDisplayRecordData );
 				if(components != null)
 				{
 					components.Dispose();
