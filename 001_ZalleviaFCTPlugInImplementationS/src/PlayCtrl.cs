@@ -50,9 +50,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
         /// </summary>
         ~PlayCtrl()
         {
-            // The finalizer calls Dispose(true), so the managed cleanup and the event unhooking
-            // can run on the finalizer thread as well as from an explicit Dispose.
-            Dispose( true );
+            // The finalizer calls Dispose(false), so the managed cleanup and the event unhooking
+            // run only from an explicit Dispose.
+            Dispose( false );
             m_itfDevice = null;
             m_oSingleSequenz = null;
         }
@@ -67,7 +67,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
             m_bIsDisposed = true;
 
             // unregister tabpage events of the parents of PlayCtrl
-            Control oParent = Parent;
+            Control oParent = disposing ? Parent : null;
             bool bFound = false;
             while (oParent != null && !bFound)
             {
