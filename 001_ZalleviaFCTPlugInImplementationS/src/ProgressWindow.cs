@@ -343,7 +343,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				if ( maximum > Int32.MaxValue )
 					lDiv2 = (maximum / Int32.MaxValue) + 1;
 
-				if ( lDiv1 < lDiv2 )
+				if ( lDiv1 > lDiv2 )
 					m_lDivisor = lDiv1;
 				else
 					m_lDivisor = lDiv2;
