@@ -222,6 +222,13 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				tabSettings.TabPageSelected			-= new System.EventHandler(OnTabPageSelected);
 				tabSettings.TabPageDeSelected		-= new System.EventHandler(OnTabPageDeSelected);
 			}
+			if(this.Parent is ITabPage_DeviceSettings)
+			{
+				ITabPage_DeviceSettings tabDevSettings = (ITabPage_DeviceSettings)this.Parent;
+				tabDevSettings.SelectedIndexChanged	-= new System.EventHandler(OnSelectedIndexChanged);
+				tabDevSettings.TabPageSelected		-= new System.EventHandler(OnTabPageSelected);
+				tabDevSettings.TabPageDeSelected	-= new System.EventHandler(OnTabPageDeSelected);
+			}
 			// This cntrol was added to the parents control array. Remove it.
 			if(this.Parent!=null && this.Parent.Controls.Contains(this)) this.Parent.Controls.Remove(this);
 
@@ -588,6 +595,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				// This connects to a parent of type ITabPage_DeviceSettings. The Load handler
 				// connects separately to the nearest ITabPage_BasicCtrl ancestor.
 				ITabPage_DeviceSettings tabSettings = (ITabPage_DeviceSettings)this.Parent;
+				tabSettings.SelectedIndexChanged	-= new System.EventHandler(OnSelectedIndexChanged);
+				tabSettings.TabPageSelected			-= new System.EventHandler(OnTabPageSelected);
+				tabSettings.TabPageDeSelected		-= new System.EventHandler(OnTabPageDeSelected);
 				tabSettings.SelectedIndexChanged	+= new System.EventHandler(OnSelectedIndexChanged);
 				tabSettings.TabPageSelected			+= new System.EventHandler(OnTabPageSelected);
 				tabSettings.TabPageDeSelected		+= new System.EventHandler(OnTabPageDeSelected);
