@@ -77,7 +77,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				m_oMultiSequenz.PlugInModule.LanguageChanged += new EventHandler(OnLanguageChanged);
 			// Reads the module language at once, so panels created later start translated without
 			// waiting for a change event.
-			OnLanguageChanged(null, null);
+			if (m_oMultiSequenz.PlugInModule != null)
+				OnLanguageChanged(null, null);
 
 			// 5.01.2 events for download and upload
 			m_oMultiSequenz.DisplayRecordData += new DisplayData(OnDisplayRecordData);
