@@ -1259,12 +1259,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                     // Marker
                     if (DisplayMarker)
                     {
-                        m_oaMarkerShape[0].X = m_iMarkerPixelPos - iMarkWidth_Pos2;
-                        m_oaMarkerShape[0].Y = iMarkerPos;
-                        m_oaMarkerShape[1].X = m_iMarkerPixelPos + iMarkWidth_Pos2;
-                        m_oaMarkerShape[1].Y = iMarkerPos;
-                        m_oaMarkerShape[2].X = m_iMarkerPixelPos;
-                        m_oaMarkerShape[2].Y = iMarkerPos + m_iMarkHeight / 2;
+                        m_oaMarkerShape[0].Y = m_iMarkerPixelPos - iMarkWidth_Pos2;
+                        m_oaMarkerShape[0].X = iMarkerPos;
+                        m_oaMarkerShape[1].Y = m_iMarkerPixelPos + iMarkWidth_Pos2;
+                        m_oaMarkerShape[1].X = iMarkerPos;
+                        m_oaMarkerShape[2].Y = m_iMarkerPixelPos;
+                        m_oaMarkerShape[2].X = iMarkerPos + m_iMarkHeight / 2;
                         e.Graphics.FillPolygon(m_brushPosition, m_oaMarkerShape);
                         e.Graphics.DrawLine(m_penShadowLight, m_oaMarkerShape[0].X, m_oaMarkerShape[0].Y, m_oaMarkerShape[1].X, m_oaMarkerShape[1].Y);
                         e.Graphics.DrawLine(m_penShadowDark, m_oaMarkerShape[1].X, m_oaMarkerShape[1].Y, m_oaMarkerShape[2].X, m_oaMarkerShape[2].Y);
@@ -1670,6 +1670,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                                 m_oMarker = m_oRangeMin;
                             if (m_oRangeMax < m_oRangeMin)
                                 m_oRangeMax = m_oRangeMin;
+                            if (m_oValue < m_oRangeMin)
+                            {
+                                m_oValue = m_oRangeMin;
+                                m_bPosChanged = true;
+                                OnValueChanging(System.EventArgs.Empty);
+                            }
 
                             m_bMinRangeChanged = true;
                             OnMinRangeChanging(System.EventArgs.Empty);
@@ -1708,6 +1714,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                                 m_oRangeMin = m_oRangeMax;
                             if (!DisplayMarker)
                                 m_oMarker = m_oRangeMin;
+                            if (m_oValue > m_oRangeMax)
+                            {
+                                m_oValue = m_oRangeMax;
+                                m_bPosChanged = true;
+                                OnValueChanging(System.EventArgs.Empty);
+                            }
 
                             m_bMaxRangeChanged = true;
                             OnMaxRangeChanging(System.EventArgs.Empty);
@@ -1793,6 +1805,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                             m_oMarker = m_oRangeMin;
                         if (m_oRangeMax < m_oRangeMin)
                             m_oRangeMax = m_oRangeMin;
+                        if (m_oValue < m_oRangeMin)
+                        {
+                            m_oValue = m_oRangeMin;
+                            m_bPosChanged = true;
+                            OnValueChanging(System.EventArgs.Empty);
+                        }
 
                         m_bMinRangeChanged = true;
                         OnMinRangeChanging(System.EventArgs.Empty);
@@ -1829,6 +1847,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                             m_oRangeMin = m_oRangeMax;
                         if (!DisplayMarker)
                             m_oMarker = m_oRangeMin;
+                        if (m_oValue > m_oRangeMax)
+                        {
+                            m_oValue = m_oRangeMax;
+                            m_bPosChanged = true;
+                            OnValueChanging(System.EventArgs.Empty);
+                        }
 
                         m_bMaxRangeChanged = true;
                         OnMaxRangeChanging(System.EventArgs.Empty);
