@@ -37,6 +37,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 		protected bool m_bUpdateLstb_InProgress = false;
 
+		private readonly object m_oNetworkCommunicationErrorLock = new object();
+
 		//******************************************
 		//* Constructor / Destructor / Dispose 
 		//******************************************
@@ -447,7 +449,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 
 			if (oKeyEventArgs != null)
 				if (!oKeyEventArgs.Handled)
-					if (oKeyEventArgs.KeyCode == Keys.Delete)
+					if ((oKeyEventArgs.KeyCode == Keys.Delete)
+						&& !((ActiveMultiSequenz != null) && ActiveMultiSequenz.IsMultiSequenzRecording))
 					{
 						// Delete key has the same confirmation and behaviour as the delete button.
 						DialogResult enuDlgResult = MessageBox.Show(this, 
@@ -1139,12 +1142,11 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 		protected virtual void OnNetworkCommunicationError(object sender, DeviceManager_EventArgs oEventArgs)
 		{
 			//	Check for MultiDevice
-			lock(this)
+			lock(m_oNetworkCommunicationErrorLock)
 			{
 				// The device manager may raise this event from a worker thread, so the work is
-				// marshalled to the UI thread with a blocking Invoke. The lock on this instance is
-				// held across that Invoke, so another thread locking this control would wait until
-				// the dialog closes.
+				// marshalled to the UI thread with a blocking Invoke. A private lock is held
+				// across that Invoke, so concurrent error reports are handled one at a time.
 				try
 				{
 
