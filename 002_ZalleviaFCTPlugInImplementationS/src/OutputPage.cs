@@ -21,6 +21,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
     private DeviceManager m_oDeviceManager_UsedForEvents = null;
     private TabCtrl_Manager m_oTabCtrl_Manager_UsedForEvents = null;
     private MultiSequenzList m_oMultiSequenzArchive_UsedForEvents = null;
+    private MultiSequenz m_oMultiSequenz_UsedForRecordCtrls = null;
 
 		//-----------------------------------------------------------------------
 		//	Constructor
@@ -410,7 +411,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
         if (oSelectedTab is TabPage_ArchiveRecord || oSelectedTab==this.TabCtrl_Manager.TabPage_ArchiveManager)
         {
           // SelectedMultiSequenz may be null. HandleRecordControls then removes every player view.
-          oSelectedMultiSequenz = PlugInModule.MultiSequenzArchive.SelectedMultiSequenz;
+          if (PlugInModule.MultiSequenzArchive!=null)
+            oSelectedMultiSequenz = PlugInModule.MultiSequenzArchive.SelectedMultiSequenz;
           bMultiSequenzHandled = true;
         }
 
@@ -584,8 +586,23 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
     //
     protected void HandleRecordControls(MultiSequenz oSelectedMultiSequenz)
     {
-      // No selected sequence means no player views. Because no sequence is known here, their
-      // DisplayRecordData handlers are not unsubscribed.
+      // Existing player views are moved from the sequence they were subscribed to onto the
+      // selected one.
+      if (m_oMultiSequenz_UsedForRecordCtrls!=oSelectedMultiSequenz)
+      {
+        foreach (Control oControl in this.m_oPnlRecordCtrls_AllDevices.Controls)
+        {
+          IDevice_PlayerCtrl oPlayerCtrl = oControl as IDevice_PlayerCtrl;
+          if (oPlayerCtrl==null) continue;
+          if (m_oMultiSequenz_UsedForRecordCtrls!=null)
+            m_oMultiSequenz_UsedForRecordCtrls.DisplayRecordData -= new DisplayData(oPlayerCtrl.OnDisplayRecordData);
+          if (oSelectedMultiSequenz!=null)
+            oSelectedMultiSequenz.DisplayRecordData += new DisplayData(oPlayerCtrl.OnDisplayRecordData);
+        }
+        m_oMultiSequenz_UsedForRecordCtrls = oSelectedMultiSequenz;
+      }
+      // No selected sequence means no player views. Their DisplayRecordData handlers were
+      // unsubscribed above.
       if (oSelectedMultiSequenz==null)
       {
         for (int iCountIndex=this.m_oPnlRecordCtrls_AllDevices.Controls.Count-1; iCountIndex>=0; iCountIndex--)
