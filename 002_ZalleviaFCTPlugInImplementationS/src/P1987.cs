@@ -30,13 +30,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
         }
         ~TabPage_Basic()
         {
-            this.Dispose();
+            this.Dispose(false);
         }
         protected override void Dispose(bool disposing)
         {
             // Handlers are detached before the base dispose, while Parent still refers to the tab
             // control.
-            this.RemoveEventHandlers();
+            if (disposing)
+                this.RemoveEventHandlers();
             base.Dispose(disposing);
         }
 
@@ -191,7 +192,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
         }
         ~TabPage_ArchiveRecord()
         {
-            this.Dispose();
+            this.Dispose(false);
             m_oMultiSequenz = null;
         }
 
@@ -200,13 +201,14 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
             // Children that implement ITabPage_BasicCtrl are disposed first, then the parent
             // events are detached.
             int nCntChilds = this.Controls.Count;
-            for (int nCntChild = 0; nCntChild < nCntChilds; nCntChild++)
+            for (int nCntChild = nCntChilds - 1; nCntChild >= 0; nCntChild--)
             {
                 ITabPage_BasicCtrl oChild = this.Controls[nCntChild] as ITabPage_BasicCtrl;
                 if (oChild != null)
                     ((IDisposable)oChild).Dispose();
             }
             this.RemoveEventHandlers();
+            base.Dispose();
         }
         #region Implementation of ITabPage_ArchiveRecord
         public MultiSequenz MultiSequenz
