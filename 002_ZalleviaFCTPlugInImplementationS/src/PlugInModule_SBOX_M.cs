@@ -947,7 +947,10 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 				// Delete progress window
 
 				if (itfProgressCallback != null)
+				{ // I F
+					itfProgressCallback.ProcessResult = oReturnValue;
 					itfProgressCallback.End();
+				} // I F
 
 				// -------------------------------------------------
 				// Restore Cursor
