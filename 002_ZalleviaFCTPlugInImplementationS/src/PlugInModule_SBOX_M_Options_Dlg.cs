@@ -446,6 +446,9 @@ public class PlugInModule_SBOX_M_Options_Dlg
 	/// </summary>
 	private void m_oBtnTestEMail_Click(object sender, System.EventArgs e)
 	{
+		if ( m_oPlugInModule.Preferences == null )
+			return;
+
 		// Store current settings
 		eUserInformationServiceType eServiceType = m_oPlugInModule.Preferences.UserInformationServiceType;
 		bool bSendNotificationEMail              = m_oPlugInModule.Preferences.UserInformationService_SendNotificationEMail;
