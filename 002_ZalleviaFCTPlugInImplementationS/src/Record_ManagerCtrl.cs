@@ -1489,11 +1489,11 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 							if(oActiveMultiSequenz.SingleSequenzList[iDevice].SequenzDataList.Count > 0)
 							{
 								// Only the first data entry of each sequence is attached, and only
-								// if it is an image. A sequence without a device would throw at
-								// DeviceName; the catch below covers only the save and the
+								// if it is an image. A sequence without a device is skipped; the
+								// catch below covers only the save and the
 								// attachment.
 								ISequenzData_Image oSequenzData_Image=(oActiveMultiSequenz.SingleSequenzList[iDevice].SequenzDataList[0] as ISequenzData_Image);
-								if(oSequenzData_Image != null)
+								if(oSequenzData_Image != null && oActiveMultiSequenz.SingleSequenzList[iDevice].Device != null)
 								{
 									string filename=oActiveMultiSequenz.SingleSequenzList[iDevice].Device.DeviceName+".jpg";
 									// Device names can contain characters that are not valid in
