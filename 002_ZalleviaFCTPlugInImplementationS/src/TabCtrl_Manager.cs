@@ -513,12 +513,15 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			m_oFrameOutputTabCtrl = tbcOutputTab;
 			if (m_oFrameOutputTabCtrl != null)
 			{
-				// Handlers are added on every call without removing first, so a second call with
-				// the same control attaches them twice; DeleteOutputPages removes only one copy
-				// each.
+				// Handlers are removed before being added, so a second call with the same control
+				// never attaches them twice.
+				m_oFrameOutputTabCtrl.SelectionChanged -= new SelectTabHandler(OnSelectOutputTabHandler);
 				m_oFrameOutputTabCtrl.SelectionChanged += new SelectTabHandler(OnSelectOutputTabHandler);
 				if ((m_oFrameOutputTabCtrl.Control != null) && (m_oFrameOutputTabCtrl.Control.Parent != null)) 
+				{
+				    m_oFrameOutputTabCtrl.Control.Parent.VisibleChanged -= new EventHandler(OnOutputHandlerVisibleChanged);
 				    m_oFrameOutputTabCtrl.Control.Parent.VisibleChanged += new EventHandler(OnOutputHandlerVisibleChanged);
+				}
 			}
 			// The output page is only created while a multi-sequence is active; without it the
 			// handlers are attached but no page appears.
