@@ -52,9 +52,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 		}
 		~TabPage_BasicCtrl()
 		{
-			// The finalizer calls Dispose(true), not Dispose(false), so managed components are
-			// disposed from the finalizer thread as well.
-			this.Dispose(true);
+			// The finalizer calls Dispose(false), so managed components are not touched from the
+			// finalizer thread.
+			this.Dispose(false);
 		}
 		protected override void Dispose(bool disposing)
 		{
