@@ -42,8 +42,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 		~TabPage_DeviceSettings()
 		{
 			// The finalizer runs on the finalizer thread, where touching Controls may be unsafe.
-			// Dispose is not guarded, so it runs again if it was already called.
-			Dispose();
+			// Only the non-managed path runs here; an explicit Dispose suppresses finalization.
+			Dispose(false);
 			m_oSingleSequenz = null;
 		}
 
@@ -54,7 +54,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			// cast. A child that implements the interface but not IDisposable would throw
 			// InvalidCastException here.
 			int iCount = this.Controls.Count;
-			for (int iIdx = 0; iIdx < iCount; iIdx++)
+			for (int iIdx = iCount - 1; iIdx >= 0; iIdx--)
 			{
 				ITabPage_BasicCtrl oTabPage_BasicCtrl = this.Controls[iIdx] as ITabPage_BasicCtrl;
 
@@ -65,6 +65,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			// Unhooking needs Parent, so it must happen before the page is removed from its
 			// container. Once Parent is null, nothing is detached.
 			RemoveEventHandlers();
+
+			base.Dispose();
 		}
 
 
