@@ -466,9 +466,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
                     for (int i = 0; i < iTabCount && !bFound; i++)
                     {
                         TabPage oTabPage = m_oPlugInModule.TabCtrl_Manager.PlugInTabCtrl.TabPages[i];
-                        if (oTabPage.Tag.GetType() == oTreeNode.GetType())
+                        if (oTabPage.Tag != null && oTabPage.Tag.GetType() == oTreeNode.GetType())
                         {
-                            m_oPlugInModule.TabCtrl_Manager.SelectedTab = (TabPage)oTreeView.SelectedNode.Tag;
+                            m_oPlugInModule.TabCtrl_Manager.SelectedTab = oTabPage;
                             bFound = true;
                         }
                     }
