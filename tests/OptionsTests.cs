@@ -156,6 +156,20 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 				oTimer.Start();
 				Assert.Null(oManager.GetDevicePassword(oProp));
 				Assert.NotNull(strAsked);
+
+				// OK on an empty password asks for one, and the dialog stays open for it
+				oTimer.Stop();
+				using (ServiceTests.Answers oAnswers = new ServiceTests.Answers()
+					.Step("Device_EnterPassword_Dlg", oForm => ((Button)oForm.Controls.Find("m_oBtnOKClose", true)[0]).PerformClick())
+					.Step("Device_EnterPassword_Dlg", oForm =>
+					{
+						oForm.Controls.Find("m_oTbPassword", true)[0].Text = "secret1";
+						((Button)oForm.Controls.Find("m_oBtnOKClose", true)[0]).PerformClick();
+					}))
+				{
+					Assert.Equal(oManager.EnterEncodeDevicePassword("secret1", oProp, false), oManager.GetDevicePassword(oProp));
+					Assert.Contains("Bitte Passwort eingeben", oAnswers.Messages);
+				}
 				oHost.ClosePlugIn(false);
 			}
 		}

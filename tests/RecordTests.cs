@@ -213,8 +213,19 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 			Click(2);
 			Assert.True(WaitFor(() => m_oHost.PlugIn.ActiveMultiSequenz.SingleSequenzList[0].SequenzDataList.Count > 0, 3000));
 			Assert.Equal(eRecordCtrl_RecordStatus.Wait_RecordRecorded, RecordState);
+			// while it records, the Delete key on the network page's list neither asks nor deletes
+			ListView oDeviceList = (ListView)m_oHost.PlugIn.TabCtrl_Manager.TabPage_Main.Controls.Find("m_oLstVDeviceList", true)[0];
+			Select(oDeviceList, 0);
+			List<string> oaAskedWhileRecording;
+			using (ServiceTests.Answers oAnswers = new ServiceTests.Answers())
+			{
+				typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oDeviceList, new object[] { new KeyEventArgs(Keys.Delete) });
+				oaAskedWhileRecording = oAnswers.Messages;
+			}
+			Assert.Equal(2, m_oHost.PlugIn.ActiveMultiSequenz.SingleSequenzList.Count);
 			Click(3);
 			Assert.True(WaitFor(() => Archive.Count == 3 && RecordState == eRecordCtrl_RecordStatus.Inactive, 10000));
+			Assert.Empty(oaAskedWhileRecording);
 			Assert.InRange(Samples(Archive[2].SingleSequenzList[1]).Count, 1, 12);
 
 			// stop during an immediate recording: the devices drop it, nothing is archived
