@@ -35,7 +35,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J1_TheHostOpensThePlugInWithItsPagesTreeMenuAndToolbar_AndClosesIt()
+		public void TheHostOpensThePlugInWithItsPagesTreeMenuAndToolbar_AndClosesIt()
 		{
 			using (CHostForm oHost = new CHostForm())
 			{
@@ -70,7 +70,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J12_SaveWritesTheProjectFile_ThatReopens_AndACorruptFileIsReported()
+		public void SaveWritesTheProjectFile_ThatReopens_AndACorruptFileIsReported()
 		{
 			string strProject = Path.Combine(m_strFolder, "Netz");
 			string strFamily = CreateFamilyFolder(m_strFolder);
@@ -119,7 +119,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J14_HostCommands_RenameNetwork_ChangeLanguage_ChangeProjectFolder_QueryModified()
+		public void HostCommands_RenameNetwork_ChangeLanguage_ChangeProjectFolder_QueryModified()
 		{
 			using (CHostForm oHost = new CHostForm())
 			{

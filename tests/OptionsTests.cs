@@ -12,7 +12,7 @@ using Zallevia.FCT.PlugInImplementation.SBOX_M.Base.Interfaces;
 
 namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 {
-	/// <summary>The options (J13) and the user information service, through the host stand-in.</summary>
+	/// <summary>The options and the user information service, through the host stand-in.</summary>
 	public class OptionsTests : IDisposable
 	{
 		private string m_strFolder = Path.Combine(Path.GetTempPath(), "OptionsTests-" + Guid.NewGuid().ToString("N"));
@@ -29,7 +29,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J13_OptionsAreSavedWithThePreferencesOnClose_AndInForceAfterARestart()
+		public void OptionsAreSavedWithThePreferencesOnClose_AndInForceAfterARestart()
 		{
 			string strFamily = HostTests.CreateFamilyFolder(m_strFolder);
 			using (CHostForm oHost = new CHostForm())

@@ -177,7 +177,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		#endregion
 
 		[Fact]
-		public void J8_Record_Immediate_Timed_Live_AutoRepeat_Stop_ManualDownload_ArchivedAndReported()
+		public void Record_Immediate_Timed_Live_AutoRepeat_Stop_ManualDownload_ArchivedAndReported()
 		{
 			Open("--record-time 1.5 --sample-interval 100 --trigger-delay 0.5", "");
 			Preferences oPreferences = m_oHost.PlugIn.Preferences;
@@ -289,7 +289,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J9_Archive_ListOpenProperties_DeleteWithFiles_SaveAndReopen_Reactivate_DeleteAll()
+		public void Archive_ListOpenProperties_DeleteWithFiles_SaveAndReopen_Reactivate_DeleteAll()
 		{
 			Open("--record-time 0.5 --sample-interval 100", "");
 			for (int i = 1; i <= 3; i++)
@@ -368,7 +368,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J10_PlayBack_RangeMarkerAndStepsInTimeOrder_Play_ExportOfTheChosenRange()
+		public void PlayBack_RangeMarkerAndStepsInTimeOrder_Play_ExportOfTheChosenRange()
 		{
 			Open("--record-time 1 --sample-interval 100", "--sample-interval 130");
 			Click(1);
@@ -425,7 +425,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J11_OutputPage_ShowsTheRecordingWhileItRuns_AndTheArchivedSamplesWhenPlayed()
+		public void OutputPage_ShowsTheRecordingWhileItRuns_AndTheArchivedSamplesWhenPlayed()
 		{
 			Open("--record-time 2.5 --sample-interval 100", "");
 			Control oOutput = ((TabControl)m_oHost.OutputTabCtrl.Control).TabPages[1];

@@ -172,7 +172,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		#endregion
 
 		[Fact]
-		public void J2_DiscoverySettings_UsedByTheNextSearch_SavedWithTheProject_DefaultsRestored()
+		public void DiscoverySettings_UsedByTheNextSearch_SavedWithTheProject_DefaultsRestored()
 		{
 			m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			string strProject = Path.Combine(m_strFolder, "Netz");
@@ -221,7 +221,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J6_AddManuallyPingsTheDevice_AStoppedDeviceIsNotReachable()
+		public void AddManuallyPingsTheDevice_AStoppedDeviceIsNotReachable()
 		{
 			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			Device_NetworkProperties oProp = new Device_NetworkProperties();
@@ -247,7 +247,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J6_ChangePassword_FromTheDeviceManagerDialog_TheStoreKeepsTheNewOne_TheOldOneIsRefused()
+		public void ChangePassword_FromTheDeviceManagerDialog_TheStoreKeepsTheNewOne_TheOldOneIsRefused()
 		{
 			Device_NetworkProperties oProp = DeviceTests.Address(m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\""));
 			byte[] baOld = Manager.EnterEncodeDevicePassword(c_strPassword, oProp, true);
@@ -289,7 +289,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J6_ChangeNetworkSettings_TheNextSearchReportsThem_TheDeviceAnswersOnItsNewPort()
+		public void ChangeNetworkSettings_TheNextSearchReportsThem_TheDeviceAnswersOnItsNewPort()
 		{
 			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\""), iNewPort = DeviceTests.FreePort();
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
@@ -316,7 +316,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 		}
 
 		[Fact]
-		public void J7_ChangeFirmware_ResetConnectBackupDownload_TheDeviceReportsTheNewVersion()
+		public void ChangeFirmware_ResetConnectBackupDownload_TheDeviceReportsTheNewVersion()
 		{
 			int iPort = m_oDevices.StartDevice("Cam", "--hardware \"HW 1.0\"");
 			IDevice_NetworkProperties itfProp = Find(itfFound => itfFound.DeviceNetwork_DataPort == iPort);
