@@ -859,6 +859,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 					} // I F
 
 					BinaryFormatter			binFormatter = new BinaryFormatter();
+					binFormatter.Binder = new ProjectFileBinder();
 					PlugInModule_SBOX_M		that = null;
 					try
 					{ // T R Y
@@ -1521,6 +1522,30 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
 			get
 			{ return (m_ExecutingAssemblyVersion); }
 		} // P R O P E R T Y   E X E C U T I N G   A S S E M B L Y   V E R S I O N
+
+		/// <summary>
+		/// Binds the types a project file holds: those of this plug-in, of a device plug-in (an
+		/// assembly with an IDevice_PlugInManager) and the ArrayList their lists keep. Any other
+		/// type refuses the file as incompatible data before an object of it is made.
+		/// </summary>
+		private class ProjectFileBinder : SerializationBinder
+		{ // C L A S S   P R O J E C T F I L E B I N D E R
+			public override Type BindToType(string strAssemblyName, string strTypeName)
+			{ // B I N D T O T Y P E
+				Assembly	oAssembly = null;
+				try { oAssembly = Assembly.Load(strAssemblyName); } catch (Exception) {}
+
+				bool		bKnown = (oAssembly == typeof(PlugInModule_SBOX_M).Assembly)
+					|| (oAssembly == typeof(ArrayList).Assembly && strTypeName == typeof(ArrayList).FullName);
+				if (oAssembly != null && !bKnown)
+					foreach (Type oType in oAssembly.GetTypes())
+						bKnown |= typeof(IDevice_PlugInManager).IsAssignableFrom(oType);
+
+				if (!bKnown)
+					throw new SerializationException("Type " + strTypeName + ", " + strAssemblyName + " is not part of a project");
+				return oAssembly.GetType(strTypeName, true);
+			} // B I N D T O T Y P E
+		} // C L A S S   P R O J E C T F I L E B I N D E R
 		#endregion Assembly Stuff
 
 		#region File and Path Access

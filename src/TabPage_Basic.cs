@@ -18,8 +18,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
     {
         #region Private members / konstructor / destructor
         /// <summary>
-        /// Remembers whether this page was the selected tab at the last index change, so
-        /// transitions can be detected.
+        /// Remembers whether this page was the selected tab when its handlers were added or at the
+        /// last index change, so transitions can be detected.
         /// </summary>
         protected bool m_bIsSelected = false;
         #endregion
@@ -102,6 +102,9 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M
                 if (eventInfo != null)
                     eventInfo.AddEventHandler(this.Parent, new EventHandler(this.OnTabPageDeSelected));
 
+                // A page that is already the selected tab (the first page added) counts as selected,
+                // so leaving it raises deselected.
+                m_bIsSelected = (this.Parent is TabControl) && ((TabControl)this.Parent).SelectedTab == this;
             }
         }
         public void RemoveEventHandlers()

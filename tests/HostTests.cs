@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Xunit;
 
@@ -51,6 +53,12 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 					Assert.Equal(astrPages[i], oHost.DeviceTreeNode.Nodes[i].Text);
 				}
 				Assert.Equal("Video-Ausgabe", ((TabControl)oHost.OutputTabCtrl.Control).TabPages[1].Text);
+
+				// the network page, selected from the start, tells its controls when it is left
+				bool bLeft = false;
+				((TabPage_Basic)InnerTabs(oHost).TabPages[0]).TabPageDeSelected += delegate { bLeft = true; };
+				InnerTabs(oHost).SelectedIndex = 1;
+				Assert.True(bLeft);
 				Assert.Contains("PlugIn wurde geöffnet", (string)oHost.Messages.Items[0]);
 
 				// its commands are there while its tab is selected
@@ -92,6 +100,27 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Tests
 
 			// a corrupt file: the plug-in shows its message box (closed here by a timer) and the host goes on
 			File.WriteAllBytes(Path.Combine(strProject, "SBOx-M Network.sbop"), new byte[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+			OpenRefused(strProject, strFamily);
+
+			// a file holding a type that no project holds is refused the same way, before an object of it is made
+			using (FileStream oStream = File.Create(Path.Combine(strProject, "SBOx-M Network.sbop")))
+				new BinaryFormatter().Serialize(oStream, new NoProjectType());
+			NoProjectType.Made = false;
+			OpenRefused(strProject, strFamily);
+			Assert.False(NoProjectType.Made);
+		}
+
+		[Serializable]
+		private class NoProjectType : ISerializable
+		{
+			public static bool Made;
+			public NoProjectType() {}
+			protected NoProjectType(SerializationInfo oInfo, StreamingContext oContext) { Made = true; }
+			public void GetObjectData(SerializationInfo oInfo, StreamingContext oContext) {}
+		}
+
+		private static void OpenRefused(string strProject, string strFamily)
+		{
 			string strBoxText = null;
 			using (CHostForm oHost = new CHostForm())
 			using (Timer oTimer = new Timer())

@@ -190,9 +190,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			oBinaryWriter.Write( m_usiVersionSend );						
 			oBinaryWriter.Write( m_usiHeaderDataSend );						
 			oBinaryWriter.Write( m_caEmpty );	
-			// Here the length field holds the whole frame size, header included. GetRequestData
-			// and the base class exclude the 26-byte header.
-			oBinaryWriter.Write( uiLen );		
+			// Like GetRequestData and the base class, the length field excludes the 26-byte header.
+			oBinaryWriter.Write( uiLen - 26 );		
 
 			//Daten
 			oBinaryWriter.Write( (uint)m_iDeviceFilePathType );						

@@ -24,6 +24,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 		#region Constant Declarations
 
 		private const int		m_iInitialSize						= 390;
+		private const int		m_iDataSize							= 450;	// up to the end of the device name
 		#endregion
 
 		#region Event
@@ -57,10 +58,11 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			m_caErrorReply[0]				= 0;
 			m_caErrorReply[1]				= 0;
 
-			// 390 bytes is the minimum size IsValidMuticasted accepts. Getters whose slice lies
-			// past the buffer end return zero, an empty string or a zero address instead of
-			// throwing.
-			m_baData						= new byte[m_iInitialSize];
+			// A new packet holds every field up to the device name (bytes 322..449). 390 bytes is
+			// the minimum size IsValidMuticasted accepts; getters whose slice lies past the end
+			// of a shorter received buffer return zero, an empty string or a zero address instead
+			// of throwing.
+			m_baData						= new byte[m_iDataSize];
 		}
 		#endregion
 
@@ -767,7 +769,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				// IPv4 gateway at bytes 70..73.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16;
 				int iItemLength		= 4;
 				byte[] baTemp		= new byte[iItemLength];
 				if (m_baData.Length >= iOffset + iItemLength)
@@ -801,7 +803,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				if (value.AddressFamily == AddressFamily.InterNetwork)
 				{
 					// IP_V4
-					int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16;
+					int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16;
 					int iItemLength		= 4;
 					byte[] ba			= value.GetAddressBytes();
 					if (ba.Length == iItemLength && m_baData.Length >= iOffset + iItemLength)
@@ -820,7 +822,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				// IPv6 gateway at bytes 74..89.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4;
 				int iItemLength		= 16;
 				byte[] baTemp		= new byte[iItemLength];
 				if (m_baData.Length >= iOffset + iItemLength)
@@ -846,7 +848,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				if (value.AddressFamily == AddressFamily.InterNetworkV6)
 				{
 					// IP_V6
-					int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4;
+					int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4;
 					int iItemLength		= 16;
 					byte[] ba			= value.GetAddressBytes();
 					if (ba.Length == iItemLength && m_baData.Length >= iOffset + iItemLength)
@@ -893,7 +895,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				int iRet				= 0;
 				// The TTL lives at bytes 94..97. Bytes 90..93 are skipped by this offset and are
 				// not read by any property here.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -920,7 +922,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 					value = 255;
 				}
 				int iTempValue			= value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -964,7 +966,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			byte btTemp				= 0;
 			// Byte 98. Only a zero value means the device is connectable. A buffer too short to
 			// hold this byte also reports connectable, because btTemp stays 0.
-			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4;
+			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4;
 			int iItemLength		= 1;
 			if (m_baData.Length >= iOffset + iItemLength)
 			{
@@ -980,7 +982,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				byte btTemp				= 0;
 				// Status bytes 99, 100 and 101 follow one after another. They are exposed as raw
 				// bytes with no interpretation.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1;
 				int iItemLength		= 1;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -995,7 +997,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				byte btTemp				= 0;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1;
 				int iItemLength		= 1;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1010,7 +1012,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				byte btTemp				= 0;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1;
 				int iItemLength		= 1;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1026,7 +1028,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				// A 64-byte ASCII field at 102..165. Reading stops at the first zero byte, so a
 				// full 64-character name has no terminator.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1;
 				int iItemLength		= 64;
 
 				string strRet		= "";
@@ -1050,7 +1052,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			set
 			{
 				string strTemp		= (string)value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1;
 				int iItemLength		= 64;
 
 				// The text is truncated to 64 characters and the rest of the field is zero-filled,
@@ -1085,7 +1087,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				// An 8-byte ASCII field at 166..173, read up to the first zero byte.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64;
 				int iItemLength		= 8;
 
 				string strRet		= "";
@@ -1108,7 +1110,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			}
 			set
 			{
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64;
 				int iItemLength		= 8;
 				string strTemp		= value;
 
@@ -1142,7 +1144,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				UInt32 iuiRet						= 0;
 				// Application type ID at bytes 174..177, a little-endian UInt32.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1159,7 +1161,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			set
 			{
 				UInt32 iuiValue		= (UInt32)value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1179,7 +1181,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				// A 64-byte ASCII field at 178..241.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4;
 				int iItemLength		= 64;
 
 				string strRet		= "";
@@ -1204,7 +1206,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 
 				string strTemp		= (string)value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4;
 				int iItemLength		= 64;
 
 				if (strTemp.Length > iItemLength)
@@ -1237,7 +1239,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				UInt32 iuiRet						= 0;
 				// Application version at bytes 242..245.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1254,7 +1256,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			set
 			{
 				UInt32 iuiValue		= (UInt32)value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1286,7 +1288,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				UInt32 iuiRet						= 0;
 				// Bytes 246..249, formatted the same way by GetRequiredExecutingAssemblyVersion.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1303,7 +1305,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			set
 			{
 				UInt32 iuiValue		= (UInt32)value;
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4;
 				int iItemLength		= 4;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1336,7 +1338,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				UInt64 iuiRet						= 0;
 				// Network ID at bytes 250..257, a little-endian UInt64. It is only written
 				// together with the name, through SetNetworkName.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4;
 				int iItemLength		= 8;
 				if (m_baData.Length >= iOffset + iItemLength)
 				{
@@ -1357,7 +1359,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			get
 			{
 				// A 64-byte ASCII field at 258..321.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8;
 				int iItemLength		= 64;
 
 				string strRet		= "";
@@ -1391,7 +1393,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				strNetworkName = strNetworkName.Substring( 0, 64);
 			}
 			string strTemp			= strNetworkName;
-			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8;
+			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8;
 			int iItemLength		= 64;
 
 			if (strTemp.Length > iItemLength)
@@ -1415,7 +1417,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				}
 			}
 			UInt64 iuiValue			= (UInt64)ulNetworkID;
-			iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4;
+			iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4;
 			iItemLength		= 8;
 			if (m_baData.Length >= iOffset + iItemLength)
 			{
@@ -1452,7 +1454,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 			{
 				// A 128-byte ASCII field at 322..449, so it needs a buffer of at least 450 bytes.
 				// With a shorter buffer the getter returns an empty string.
-				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8 + 64;
+				int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8 + 64;
 				int iItemLength		= 128;
 
 				string strRet		= "";
@@ -1482,7 +1484,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 				strDeviceName = strDeviceName.Substring( 0, 128);
 			}
 			string strTemp			= strDeviceName;
-			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8 + 64;
+			int iOffset			= 6 + 6 + 6 + 4 + 4 + 16 + 4 + 4 + 4 + 16 + 4 + 16 + 4 + 4 + 1 + 1 + 1 + 1 + 64 + 8 + 4 + 64 + 4 + 4 + 8 + 64;
 			int iItemLength		= 128;
 
 			if (strTemp.Length > iItemLength)

@@ -37,15 +37,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 		}		
 
 		/// <summary>
-		/// Destructor
-		/// </summary>
-		~Device_NetworkPropertyList()
-		{
-			// The finalizer only clears the internal list and releases no unmanaged resources.
-			Dispose();
-		}
-		
-		/// <summary>
 		/// Explicitly called Dispose
 		/// </summary>
 		public void Dispose()

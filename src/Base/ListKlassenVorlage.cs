@@ -32,11 +32,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
             Deserialize(oSerInfo, oStrmContext);
         }
 
-        ~ListKlassenVorlage()
-        {
-            Dispose(); 
-        }
-        
         /// <summary>
         /// Empties the list only; the object can be used again afterwards.
         /// </summary>

@@ -32,11 +32,6 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
             Deserialize(oSerInfo, oStrmContext);
         }
 
-        ~ProcStepList()
-        {
-            Dispose(); 
-        }
-        
         /// <summary>
         /// Only empties the list; the instance stays usable and can be filled again afterwards.
         /// </summary>

@@ -1762,9 +1762,8 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
 
         /// <summary>
         /// '+' and '-' step the active handle by TimeSpan_ScrollStep, following the same push rules
-        /// as the arrow keys. DateTime arithmetic throws ArgumentOutOfRangeException if a step
-        /// leaves the DateTime range, which is possible while the totals still hold their MinValue
-        /// and MaxValue defaults.
+        /// as the arrow keys. A step that would pass the bound stops at the bound, so it does not leave
+        /// the DateTime range while the values still hold their MinValue and MaxValue defaults.
         /// </summary>
         private void OnKeyPress(object sender, KeyPressEventArgs e)
         {
@@ -1786,7 +1785,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                     }
                     else if (e.KeyChar == '-')
                     {
-                        m_oValue -= timespan_step;
+                        m_oValue = (m_oValue - m_oRangeMin > timespan_step) ? m_oValue - timespan_step : m_oRangeMin;
                         if (m_oValue < m_oRangeMin)
                             m_oValue = m_oRangeMin;
 
@@ -1817,7 +1816,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                     }
                     else if (e.KeyChar == '-')
                     {
-                        m_oRangeMin -= timespan_step;
+                        m_oRangeMin = (m_oRangeMin - m_oTotalMinimum > timespan_step) ? m_oRangeMin - timespan_step : m_oTotalMinimum;
                         if (m_oRangeMin < m_oTotalMinimum)
                             m_oRangeMin = m_oTotalMinimum;
                         if (!DisplayMarker)
@@ -1831,7 +1830,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                 {
                     if (e.KeyChar == '+')
                     {
-                        m_oRangeMax += timespan_step;
+                        m_oRangeMax = (m_oTotalMaximum - m_oRangeMax > timespan_step) ? m_oRangeMax + timespan_step : m_oTotalMaximum;
                         if (m_oRangeMax > m_oTotalMaximum)
                             m_oRangeMax = m_oTotalMaximum;
 
@@ -1872,7 +1871,7 @@ namespace Zallevia.FCT.PlugInImplementation.SBOX_M.Base
                     }
                     else if (e.KeyChar == '-')
                     {
-                        m_oMarker -= timespan_step;
+                        m_oMarker = (m_oMarker - m_oTotalMinimum > timespan_step) ? m_oMarker - timespan_step : m_oTotalMinimum;
                         if (m_oMarker < m_oTotalMinimum)
                             m_oMarker = m_oTotalMinimum;
                         if (m_oMarker > m_oTotalMaximum)
